@@ -34,3 +34,20 @@ public static class MissionId{
 
 
 }
+
+/// <summary>
+/// Handler of a server response or a host callback; it receives the response text.
+/// </summary>
+public delegate void EventDispatch(string info);
+
+/// <summary>
+/// Which screen or event asked for a red envelope; RequestServer picks the level field by it.
+/// </summary>
+public enum TouchUIType
+{
+    BottomUISuspend,
+    MainUISuspend,
+    AutoLevelUp,
+    NewNumberGet,
+    MainUILevelUp
+}

@@ -2,7 +2,7 @@
 /// Plain holder for a response body; property names match the JSON keys, so renaming one changes
 /// what the mapper fills in.
 /// </summary>
-public class RootObject
+public partial class RootObject
 {
     public string msg { get; set; }
     public int code { get; set; }

@@ -58,8 +58,7 @@ public class propConfigList
     /// <summary>
     /// Response envelope. data stays null when the JSON has no data key.
     /// </summary>
-    public class RootObject
+    public partial class RootObject
     {
         public string error { get; set; }
-        public Data data { get; set; }
     }

@@ -1,0 +1,54 @@
+// Links the stand-in of the native iOS ad library (stubs/ios, built as libvelnedor.so beside the
+// start) as the iOS app links the real one into its binary: the game assembly's "__Internal"
+// imports resolve to it. Also reaches the stand-in's own exports: fill and the once-a-frame pump.
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+
+namespace Player
+{
+    public static class NativeAds
+    {
+        private const string LibraryName = "libvelnedor.so";
+
+        private delegate void SetFillFunction(int fill);
+        private delegate void PumpFunction();
+
+        private static IntPtr sLibrary;
+        private static SetFillFunction sSetFill;
+        private static PumpFunction sPump;
+
+        /// <summary>
+        /// Loads the library and sets the resolver once per process (an assembly takes only one
+        /// resolver); every call sets whether loads fill.
+        /// </summary>
+        public static void Register(bool fill)
+        {
+            if (sLibrary == IntPtr.Zero)
+            {
+                sLibrary = NativeLibrary.Load(Path.Combine(AppContext.BaseDirectory, LibraryName));
+                NativeLibrary.SetDllImportResolver(typeof(GM).Assembly, Resolve);
+                sSetFill = Marshal.GetDelegateForFunctionPointer<SetFillFunction>(
+                    NativeLibrary.GetExport(sLibrary, "TXADStandInSetFill"));
+                sPump = Marshal.GetDelegateForFunctionPointer<PumpFunction>(
+                    NativeLibrary.GetExport(sLibrary, "TXADStandInPump"));
+            }
+
+            sSetFill(fill ? 1 : 0);
+        }
+
+        /// <summary>
+        /// Delivers the ad events queued since the last pump; the start calls it once a frame.
+        /// </summary>
+        public static void Pump()
+        {
+            sPump?.Invoke();
+        }
+
+        private static IntPtr Resolve(string libraryName, Assembly assembly, DllImportSearchPath? searchPath)
+        {
+            return libraryName == "__Internal" ? sLibrary : IntPtr.Zero;
+        }
+    }
+}
