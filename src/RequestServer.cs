@@ -23,7 +23,7 @@ public class RequestServer : MonoBehaviour
     public GameObject LoadingView;
 
     //接口域名
-    private string _Domain = "https://api.hp2048.example";
+    public string _Domain = "https://api.hp2048.example";
     //接口
     private string home_page = "/hp/api/v1/home_page";
     private string redEnvelopeList = "/hp/api/v1/redEnvelope/list";

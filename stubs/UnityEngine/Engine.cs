@@ -350,25 +350,19 @@ namespace UnityEngine
 
         // ---- finding ----
 
+        /// <summary>By name, or by path: "/A/B" from a root, "A/B" from any object named A.</summary>
         internal static GameObject Find(string name)
         {
-            if (name.Contains("/"))
-            {
-                string path = name.TrimStart('/');
-                int cut = path.IndexOf('/');
-                string rootName = cut < 0 ? path : path.Substring(0, cut);
-                foreach (GameObject go in all)
-                {
-                    if (go.transform.parent != null || go.name != rootName || !go.activeInHierarchy) continue;
-                    if (cut < 0) return go;
-                    Transform t = go.transform.Find(path.Substring(cut + 1));
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
+            bool fromRoot = name.StartsWith("/");
+            string path = name.TrimStart('/');
+            int cut = path.IndexOf('/');
+            string first = cut < 0 ? path : path.Substring(0, cut);
             foreach (GameObject go in all)
             {
-                if (go.name == name && go.activeInHierarchy) return go;
+                if (go.name != first || !go.activeInHierarchy || fromRoot && go.transform.parent != null) continue;
+                if (cut < 0) return go;
+                Transform t = go.transform.Find(path.Substring(cut + 1));
+                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
             return null;
         }

@@ -84,7 +84,7 @@ namespace VelneDor.Api
             }
             catch (Exception e)
             {
-                Debug.Log(e.ToString());
+                Debug.LogException(e);
             }
         }
     }

@@ -1,5 +1,5 @@
-// Stand-in for the VelneDor SDK's iOS AdContentInfoClient: a view of an ad's content info over its native pointer. Nothing
-// in the project reads it, so it only keeps the pointer.
+// Stand-in for the VelneDor SDK's iOS AdContentInfoClient: a view of an ad's content info over its
+// native pointer. Nothing in the project reads it, so it only keeps the pointer.
 using System;
 using VelneDor.Common;
 

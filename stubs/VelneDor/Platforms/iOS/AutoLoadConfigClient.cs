@@ -1,5 +1,5 @@
-// Stand-in for the VelneDor SDK's iOS AutoLoadConfigClient: a view of an auto-load config over its native pointer. Nothing
-// in the project reads it, so it only keeps the pointer.
+// Stand-in for the VelneDor SDK's iOS AutoLoadConfigClient: a view of an auto-load config over its
+// native pointer. Nothing in the project reads it, so it only keeps the pointer.
 using System;
 using VelneDor.Common;
 

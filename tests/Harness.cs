@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>Runs the start in this process: options, then commands, and returns what it printed.</summary>
+    public static class Harness
+    {
+        public static string Run(string commands, params string[] options)
+        {
+            StringWriter output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            UnityEngine.Debug.Out = output;
+            try
+            {
+                Player.Program.Start(options);
+                foreach (string line in commands.Split('\n'))
+                {
+                    if (!Player.Program.Execute(line)) break;
+                }
+            }
+            finally
+            {
+                Console.SetOut(console);
+                UnityEngine.Debug.Out = console;
+            }
+            return output.ToString();
+        }
+    }
+}
