@@ -1,6 +1,7 @@
 // Links the stand-in of the native iOS ad library (stubs/ios, built as libvelnedor.so beside the
 // start) as the iOS app links the real one into its binary: the game assembly's "__Internal"
-// imports resolve to it. Also reaches the stand-in's own exports: fill and the once-a-frame pump.
+// imports resolve to it. Also reaches the stand-in's own exports: a new run (fill, and its lines
+// printed to Console.Out, which tests capture) and the once-a-frame pump.
 using System;
 using System.IO;
 using System.Reflection;
@@ -12,16 +13,20 @@ namespace Player
     {
         private const string LibraryName = "libvelnedor.so";
 
-        private delegate void SetFillFunction(int fill);
+        private delegate void LogFunction([MarshalAs(UnmanagedType.LPUTF8Str)] string line);
+        private delegate void StartFunction(int fill, LogFunction log);
         private delegate void PumpFunction();
 
         private static IntPtr sLibrary;
-        private static SetFillFunction sSetFill;
+        private static StartFunction sStart;
         private static PumpFunction sPump;
+        // Kept here, as the library holds on to it.
+        private static readonly LogFunction sLog = line => Console.WriteLine(line);
 
         /// <summary>
         /// Loads the library and sets the resolver once per process (an assembly takes only one
-        /// resolver); every call sets whether loads fill.
+        /// resolver); every call starts the library afresh (no queued answers, no TXADInit yet), as
+        /// a new launch of the app would, with whether loads fill.
         /// </summary>
         public static void Register(bool fill)
         {
@@ -29,13 +34,13 @@ namespace Player
             {
                 sLibrary = NativeLibrary.Load(Path.Combine(AppContext.BaseDirectory, LibraryName));
                 NativeLibrary.SetDllImportResolver(typeof(GM).Assembly, Resolve);
-                sSetFill = Marshal.GetDelegateForFunctionPointer<SetFillFunction>(
-                    NativeLibrary.GetExport(sLibrary, "TXADStandInSetFill"));
+                sStart = Marshal.GetDelegateForFunctionPointer<StartFunction>(
+                    NativeLibrary.GetExport(sLibrary, "TXADStandInStart"));
                 sPump = Marshal.GetDelegateForFunctionPointer<PumpFunction>(
                     NativeLibrary.GetExport(sLibrary, "TXADStandInPump"));
             }
 
-            sSetFill(fill ? 1 : 0);
+            sStart(fill ? 1 : 0, sLog);
         }
 
         /// <summary>

@@ -34,6 +34,11 @@ namespace Player
             if (options.TryGetValue("prefs", out string prefs)) PlayerPrefs.Load(prefs);
             NativeAds.Register(!options.TryGetValue("ad-fill", out string fill) || fill != "no");
             Engine.BeforeFrame += NativeAds.Pump;
+            com.company.product.OverrideUnityActivity.instance = new com.company.product.OverrideUnityActivity
+            {
+                isCheck = options.TryGetValue("side", out string side) && side == "B",
+                videoWatched = !options.TryGetValue("video", out string video) || video != "failed"
+            };
             options.TryGetValue("server", out string server);
             Scene.Load(server);
         }
@@ -130,6 +135,9 @@ namespace Player
                 if (image != null && image.sprite != null) sb.Append(" sprite ").Append(image.sprite.texture.width).Append('x').Append(image.sprite.texture.height);
                 UnityEngine.UI.Slider slider = go.GetComponent<UnityEngine.UI.Slider>();
                 if (slider != null) sb.Append(" value ").Append(slider.value.ToString("F3", CultureInfo.InvariantCulture));
+                Vector3 e = go.transform.eulerAngles;
+                if (e != Vector3.zero) sb.Append(string.Format(CultureInfo.InvariantCulture, " rotation ({0:F1}, {1:F1}, {2:F1})", e.x, e.y, e.z));
+                foreach (UniWebView w in go.GetComponents<UniWebView>()) sb.Append(w.visible ? (" web view shown " + w.url).TrimEnd() : " web view hidden");
                 sb.AppendLine();
             }
             foreach (string c in cubes) sb.AppendLine(c);

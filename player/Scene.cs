@@ -101,9 +101,9 @@ namespace Player
         static void Board()
         {
             Obj("line", null, "line").transform.position = new Vector3(0, 0.67f, -3f);
-            Wall("WallLeft", new Vector3(-2.45f, 1f, 0), new Vector3(0.2f, 2f, 16f));
-            Wall("WallRight", new Vector3(2.45f, 1f, 0), new Vector3(0.2f, 2f, 16f));
-            Wall("WallFar", new Vector3(0, 1f, 5.5f), new Vector3(5f, 2f, 0.2f));
+            Wall("WallLeft", new Vector3(-2.45f, 2f, 0), new Vector3(0.2f, 4f, 16f));
+            Wall("WallRight", new Vector3(2.45f, 2f, 0), new Vector3(0.2f, 4f, 16f));
+            Wall("WallFar", new Vector3(0, 2f, 5.5f), new Vector3(5f, 4f, 0.2f));
             Obj("aim").transform.position = new Vector3(0, 0.68f, 0);
         }
 
@@ -121,7 +121,7 @@ namespace Player
             Label("LevelText", UI("LevelBox", canvas, 300, 1880, 150, 40), "", "LevelText");
 
             GameObject menu = Panel("Menu", canvas, 540, 960, 800, 600, "Menu");
-            Label("GradeLvNumText", UI("GradeBox", menu, 540, 1150, 700, 80));
+            UI("GradeLvNumText", menu, 540, 1150, 700, 80, null, typeof(Text)).GetComponent<Text>().raycastTarget = false;
             GameObject cont = Panel("ContinueBtn", menu, 540, 900, 300, 100, null, typeof(ContinueBtnController));
             Label("Text", cont);
             Panel("ReloadBtn", menu, 540, 760, 300, 100, null, typeof(ReloadBtnController));
@@ -165,9 +165,9 @@ namespace Player
 
             UI("NewNumberParent", canvas, 540, 960, 1080, 1920, null, typeof(FristNewNumberControl));
 
-            GameObject set = UI("SetPanel", canvas, 540, 60, 1080, 100, null, typeof(VibrateBtnController));
-            Label("Text", Panel("VibrateBtn", set, 300, 60, 200, 80, null, typeof(Button)));
-            Label("Text", Panel("VoiceBtn", set, 540, 60, 200, 80, null, typeof(Button)));
+            GameObject set = UI("SetPanel", canvas, 540, 1760, 1080, 100, null, typeof(VibrateBtnController));
+            Label("Text", Panel("VibrateBtn", set, 300, 1760, 200, 80, null, typeof(Button)));
+            Label("Text", Panel("VoiceBtn", set, 540, 1760, 200, 80, null, typeof(Button)));
 
             GameObject tool = UI("HaapyTool", canvas, 540, 1760, 400, 60, null, typeof(HaapyTool));
             tool.GetComponent<HaapyTool>().FKView = Panel("FKView", tool, 540, 960, 800, 800);

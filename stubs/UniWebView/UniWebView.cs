@@ -37,7 +37,7 @@ public class UniWebView : MonoBehaviour
     public void Load()
     {
         string content = url != null && url.StartsWith("file://") ? File.ReadAllText(new Uri(url).LocalPath) : null;
-        Debug.Log("UniWebView Load " + url + (content != null ? " (" + content.Length + " chars) " + content.Trim() : ""));
+        Debug.Log("UniWebView Load " + url + (content != null ? " (" + content.Length + " chars) " + string.Join(" ", content.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)) : ""));
     }
 
     public void LoadHTMLString(string htmlString, string baseUrl)
@@ -66,11 +66,12 @@ public class UniWebView : MonoBehaviour
 
     public void CleanCookie() { Debug.Log("UniWebView CleanCookie"); }
 
-    /// <summary>The user closes the page (back key or tool bar): the game is asked whether it should close.</summary>
+    /// <summary>The user closes the page (back key or tool bar): the game is asked whether it should close; if so it is hidden.</summary>
     public void UserClose()
     {
         bool close = OnWebViewShouldClose == null || OnWebViewShouldClose(this);
         Debug.Log("UniWebView user close: " + (close ? "closes" : "stays"));
+        if (close && visible) Hide();
     }
 }
 

@@ -26,7 +26,7 @@ namespace UnityEngine
         public static event Action BeforeFrame;
 
         /// <summary>The physics step, filled by the physics part of the stand-in.</summary>
-        internal static Action<float> PhysicsStep;
+        internal static Action<float> PhysicsStep = Physics.Step;
 
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -301,6 +301,9 @@ namespace UnityEngine
             if (!Object.Alive(obj)) return;
             pendingDestroy.Add(new KeyValuePair<Object, double>(obj, Time.timeExact + delay));
         }
+
+        /// <summary>True when the object is due to be destroyed at the end of this frame.</summary>
+        internal static bool Doomed(Object obj) { return pendingDestroy.Exists(p => ReferenceEquals(p.Key, obj) && p.Value <= Time.timeExact + 1e-6); }
 
         static void RunDestroys()
         {

@@ -44,12 +44,13 @@ namespace UnityEngine
             return cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
         }
 
-        /// <summary>The screen point relative to the rectangle's centre; true when it lies inside.</summary>
+        /// <summary>The screen point relative to the rectangle's centre; true when the rectangle's plane is hit,
+        /// as Unity answers whether or not the point lies inside, and the screen-space plane always is.</summary>
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
             Vector3 centre = rect.position;
             localPoint = new Vector2(screenPoint.x - centre.x, screenPoint.y - centre.y);
-            return rect.rect.Contains(localPoint);
+            return true;
         }
     }
 

@@ -2,7 +2,7 @@
  * Stand-in for the native iOS ad library of the VelneDor SDK, which the iOS app links into its
  * binary and src/VelneDor/Platforms/iOS/Externs.cs binds as "__Internal". It holds only the
  * functions that the game's ad path calls: core set-up, segment, native ad layout and the mix
- * view (feed) ad, plus two exports of its own for the start: TXADStandInSetFill and
+ * view (feed) ad, plus two exports of its own for the start: TXADStandInStart and
  * TXADStandInPump.
  *
  * An ad keeps its client pointer and callbacks. Loading queues "loaded", or "failed" with a code
@@ -10,7 +10,8 @@
  * TXADStandInPump, which the start calls once a frame, so a failure handler that loads again is
  * answered a frame later instead of recursing. An ad is ready from its delivered "loaded" until it
  * is shown. Show and hide call the presented and dismissed callbacks at once. Every call prints
- * one line to standard output.
+ * one line, through the start's line printer once TXADStandInStart has set one (else to standard
+ * output).
  *
  * Marshalling as the managed side declares it: a C# bool is a 4-byte int; strings arrive as UTF-8
  * that the caller frees after the call, so whatever is kept is copied. No function here returns a
@@ -27,6 +28,8 @@
 /* The delegates of MixViewClient, called with the client pointer given at creation. */
 typedef void (*TXADAdCallback)(void *client);
 typedef void (*TXADAdErrorCallback)(void *client, int errorCode, const char *errorMessage);
+/* The start's line printer. */
+typedef void (*TXADStandInLogCallback)(const char *line);
 
 enum ObjectKind
 {
@@ -86,16 +89,24 @@ static int lastId;
 static Segment *currentSegment;
 static Event *queueHead;
 static Event *queueTail;
+static TXADStandInLogCallback logLine;
 
 static void say(const char *format, ...)
 {
+    char line[512] = "[ios-ad] ";
     va_list args;
     va_start(args, format);
-    fputs("[ios-ad] ", stdout);
-    vprintf(format, args);
-    fputc('\n', stdout);
-    fflush(stdout);
+    vsnprintf(line + strlen(line), sizeof line - strlen(line), format, args);
     va_end(args);
+    if (logLine != NULL)
+    {
+        logLine(line);
+    }
+    else
+    {
+        puts(line);
+        fflush(stdout);
+    }
 }
 
 static const char *text(const char *s)
@@ -179,10 +190,24 @@ static const char *kindName(const Object *object)
 
 /* ---- stand-in exports for the start ---- */
 
-void TXADStandInSetFill(int value)
+/* A new run of the app: nothing queued, TXADInit not yet called; sets fill and the line printer. */
+void TXADStandInStart(int value, TXADStandInLogCallback log)
 {
+    while (queueHead != NULL)
+    {
+        Event *next = queueHead->next;
+        release(&queueHead->ad->object);
+        free(queueHead);
+        queueHead = next;
+    }
+
+    queueTail = NULL;
+    initialized = 0;
+    release((Object *)currentSegment);
+    currentSegment = NULL;
     fill = value;
-    say("TXADStandInSetFill fill=%s", yesNo(value));
+    logLine = log;
+    say("TXADStandInStart fill=%s", yesNo(value));
 }
 
 void TXADStandInPump(void)
