@@ -19,6 +19,22 @@ namespace Tests
         }
 
         [Fact]
+        public void SettingsViewOpensItsPagesWithInsetsAndAUserCloseHidesThem()
+        {
+            string output;
+            using (GameServer server = new GameServer())
+            {
+                const string view = "send Canvas/UIViewFather/SetView ";
+                output = Harness.Run("wait 3\nsend Canvas/PlayerIcon onOpenSet\nwait 0.1\n" + view + "onBtnGoHelp\ndump\n" + view + "UserClose\ndump",
+                    "--side", "B", "--server", server.Url);
+            }
+            string[] dumps = output.Split("time ");
+            Assert.Contains("UniWebView Show https://www.baidu.com/ toolbar False insets (5, 5, 5, 5)", output);
+            Assert.Contains("/Canvas/UIViewFather/SetView web view shown https://www.baidu.com/", dumps[1]);
+            Assert.Contains("/Canvas/UIViewFather/SetView web view hidden", dumps[2]);
+        }
+
+        [Fact]
         public void LocalPageLoadsFromTheShippedFileAndFromTextIntoOneWebViewObject()
         {
             string output = Harness.Run("send LocalHTMLSceneManager LoadFromFile\nsend LocalHTMLSceneManager LoadFromText\ndump");
