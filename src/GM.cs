@@ -305,6 +305,7 @@ public class GM : MonoBehaviour
         cashPanel.SetActive(false);
         cashMoving = false;
         cashBalance = float.Parse(mainData.data.redEnvelopeCurrent);
+        cashTxtBalance.text = mainData.data.redEnvelopeCurrent;
         _score = int.Parse(mainData.data.integral);
         // The level comes from the combine response, while the text still uses the _rightEXP from
         // the last home page or top update.

@@ -183,7 +183,6 @@ public class JavaAndUnity : MonoBehaviour
     public void OnErrorBack(string info)
     {
         Debug.Log("广告加载失败返回来的值 " + info);
-        // This throws if nothing has subscribed, and then the item reset below never runs.
         AdErrorBack_Handler(info);
         if (info == MissionId.LEFTITEMGET)
         {

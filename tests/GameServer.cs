@@ -11,6 +11,37 @@ namespace Tests
     public sealed class GameServer : IDisposable
     {
         readonly Process process;
+        readonly System.Text.StringBuilder log = new System.Text.StringBuilder();
+
+        int marks;
+
+        /// <summary>
+        /// What the server printed so far: a line per request with its body and answer. The lines
+        /// reach this reader late, so a request of its own marks the end: the server answers one at
+        /// a time, in order.
+        /// </summary>
+        public string Log
+        {
+            get
+            {
+                const string mark = "HEAD /hp/static/blank.png";
+                using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
+                {
+                    client.Send(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Head, Url + "hp/static/blank.png"));
+                }
+                marks++;
+                for (int i = 0; i < 200; i++)
+                {
+                    lock (log)
+                    {
+                        string text = log.ToString();
+                        if (text.Split(mark).Length > marks) return text;
+                    }
+                    Thread.Sleep(25);
+                }
+                throw new TimeoutException("the server's log did not arrive");
+            }
+        }
 
         public string Url { get; }
 
@@ -27,7 +58,7 @@ namespace Tests
                 UseShellExecute = false
             };
             process = Process.Start(start);
-            process.OutputDataReceived += (s, e) => { };
+            process.OutputDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
             process.BeginOutputReadLine();
             for (int i = 0; i < 200; i++)
             {

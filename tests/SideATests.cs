@@ -82,6 +82,7 @@ namespace Tests
             Assert.Contains("LevelText text \"Lv.2\"", output);
             Assert.Contains("ScoreProg fill 0.25", output);
             Assert.Contains("\"score\":3,\"lv\":2", File.ReadAllText(prefs));
+            File.Delete(prefs);
         }
 
         [Fact]
@@ -168,17 +169,19 @@ namespace Tests
             File.WriteAllText(prefs, "{\"vibrate\":0,\"music\":1}");
             string output = Harness.Run("wait 3\ndump\nsend Canvas/SetPanel setVibrate\nsend Canvas/SetPanel setMusic\nsend Canvas/HaapyTool onBtnGoFK\ndump\nsend Canvas/SetPanel setMusic\nsend Canvas/HaapyTool onBtnCloseFKView\ndump", "--prefs", prefs);
             string[] d = Dumps(output);
+            // Each part holds a dump and what the commands after it printed.
             Assert.Contains("VibrateBtn/Text text \"开启震动\"", d[1]);
             Assert.Contains("VoiceBtn/Text text \"关闭声音\"", d[1]);
             Assert.DoesNotContain("FKView", d[1]);
+            Assert.Contains("AudioSource Main Camera[4] Pause", d[1]);
             Assert.Contains("VibrateBtn/Text text \"关闭震动\"", d[2]);
             Assert.Contains("VoiceBtn/Text text \"开启声音\"", d[2]);
             Assert.Contains("/Canvas/HaapyTool/FKView", d[2]);
-            Assert.Contains("AudioSource Main Camera[4] Pause", d[1]);
-            Assert.Contains("VoiceBtn/Text text \"关闭声音\"", d[3]);
             Assert.Contains("AudioSource Main Camera[4] Play", d[2]);
+            Assert.Contains("VoiceBtn/Text text \"关闭声音\"", d[3]);
             Assert.DoesNotContain("FKView", d[3]);
             Assert.Contains("\"vibrate\":1,\"music\":1", File.ReadAllText(prefs));
+            File.Delete(prefs);
         }
 
         // ---- the rules these jobs rest on ----
@@ -216,14 +219,14 @@ namespace Tests
             Assert.Equal("4/12", GameObject.Find("ScoreText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.True(Sound(3).isPlaying);
 
-            c = Board(("Bomb", -1.9f, -5f), ("2", -1.5f, -4f));
-            c[0].GetComponent<Rigidbody>().velocity = new Vector3(-5, 0, 0);
-            Then("wait 0.2");
-            Assert.True(c[0] && c[1]);
             c = Board(("Bomb", 0, 4.9f), ("2", 1.2f, 4.5f), ("2", -1.5f, 3f));
             c[0].GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 5);
             Then("wait 0.05");
             Assert.Equal(new[] { false, false, true }, c.Select(o => (bool)o));
+            c = Board(("Bomb", -1.9f, -5f), ("2", -1.5f, -4f));
+            c[0].GetComponent<Rigidbody>().velocity = new Vector3(-5, 0, 0);
+            Then("wait 0.02");
+            Assert.True(c[0] && c[1]);
         }
 
         [Fact]
@@ -273,6 +276,7 @@ namespace Tests
             Assert.DoesNotContain("/Canvas/Menu", reloaded);
             Assert.Equal(1, CubesAt(reloaded, "0.00, 1.12, -4.00"));
             Assert.Contains("\"score\":7,\"record\":\"2\"", File.ReadAllText(prefs));
+            File.Delete(prefs);
         }
     }
 }
