@@ -234,6 +234,7 @@ namespace Player
             setUp.shankOpenImg = Blank("shankOpen");
             setUp.shankCloseImg = Blank("shankClose");
             setUp.FKView = Panel("FKView", setView, 540, 960, 800, 800);
+            setUp.FKView.SetActive(false);
             Resources.Register("Prefabs/UIPrefabs/SetView", setView);
         }
 

@@ -541,7 +541,7 @@ public class GM : MonoBehaviour
             {
                 cashTxtHint.transform.parent.gameObject.SetActive(true);
                 hintInfo = String.Format("差{0}%即可提现 看视频增加进度", (100f - float.Parse(mainInfo.data.rate)).ToString("f2"));
-                cashSlider.value = (float)progress / (float)100;
+                cashSlider.value = float.Parse(mainInfo.data.rate) / 100;
                 cashTxtHint.text = hintInfo.ToString();
             }
 

@@ -183,7 +183,7 @@ public class JavaAndUnity : MonoBehaviour
     public void OnErrorBack(string info)
     {
         Debug.Log("广告加载失败返回来的值 " + info);
-        AdErrorBack_Handler(info);
+        AdErrorBack_Handler?.Invoke(info);
         if (info == MissionId.LEFTITEMGET)
         {
             GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>().ItemHappyGetOver();   

@@ -37,6 +37,14 @@ namespace Tests
 
         static int Count(string text, string what) { return Regex.Matches(text, Regex.Escape(what)).Count; }
 
+        /// <summary>How many times the server has sent the blank PNG, once the expected lines had a moment to arrive.</summary>
+        static int PngGets(GameServer server, int expected)
+        {
+            int n = 0;
+            for (int i = 0; i < 20 && (n = Count(server.Log, "GET /hp/static/blank.png")) < expected; i++) { }
+            return n;
+        }
+
         // ---- the jobs, through the start ----
 
         [Fact]
@@ -194,13 +202,13 @@ namespace Tests
                     Assert.Equal(64, byWww.sprite.texture.width);
                     Assert.Equal(64, byRequest.sprite.texture.height);
                     Assert.Null(missing.sprite); // 404: the request's HTTP error is logged
-                    Assert.Equal(4, Count(server.Log, "GET /hp/static/blank.png")); // home page, new URL, WWW, web request
+                    Assert.Equal(4, PngGets(server, 4)); // home page, new URL, WWW, web request
 
                     // Next start: the home page is refused, the saved URL still brings the avatar.
                     string output = Run(Refused(), "wait 1\nsend Canvas/PlayerIcon clickPortraitBtn\ndump", "--prefs", prefs);
                     Assert.Contains("/Canvas/PlayerIcon sprite 64x64", output);
                     Assert.DoesNotContain("Host: clickPortrait", output);
-                    Assert.Equal(5, Count(server.Log, "GET /hp/static/blank.png"));
+                    Assert.Equal(5, PngGets(server, 5));
                 }
             }
             finally
@@ -226,13 +234,13 @@ namespace Tests
                 // A body with a wrong sign, through the game's own post and dispatch: the check's answer is a tip.
                 string body = "{\"device_id\":\"device-1\",\"channel\":\"standin\",\"package_name\":\"com.company.product\",\"timestamp\":\"1\",\"sign\":\"0\",\"type\":2}";
                 Player.Program.Execute("wait 2.1"); // the tips above are gone
-                IEnumeratorStart(RequestServer._instance, "HttpPost", "/hp/api/v1/prop/check", body);
+                StartPrivateCoroutine(RequestServer._instance, "HttpPost", "/hp/api/v1/prop/check", body);
                 Player.Program.Execute("wait 0.1");
                 Assert.Equal("bad sign", GameObject.Find("Canvas/GTips/MaingTip(Clone)").GetComponentInChildren<Text>().text);
             }
         }
 
-        static void IEnumeratorStart(MonoBehaviour script, string method, params object[] args)
+        static void StartPrivateCoroutine(MonoBehaviour script, string method, params object[] args)
         {
             MethodInfo m = script.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic);
             script.StartCoroutine((System.Collections.IEnumerator)m.Invoke(script, args));
