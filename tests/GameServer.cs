@@ -10,7 +10,7 @@ namespace Tests
     /// <summary>The game server stand-in, started on a free loopback port for one test.</summary>
     public sealed class GameServer : IDisposable
     {
-        readonly Process process;
+        Process process;
         readonly System.Text.StringBuilder log = new System.Text.StringBuilder();
 
         int marks;
@@ -47,29 +47,35 @@ namespace Tests
 
         public GameServer()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = "http://127.0.0.1:" + port + "/";
-            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Server.dll") + "\" " + Url)
+            // A free port may be taken again before the server binds it: then the server exits
+            // and another port is tried. Ready is the server's own "listening" line.
+            for (int attempt = 0; attempt < 5; attempt++)
             {
-                RedirectStandardOutput = true,
-                UseShellExecute = false
-            };
-            process = Process.Start(start);
-            process.OutputDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
-            process.BeginOutputReadLine();
-            for (int i = 0; i < 200; i++)
-            {
-                try
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                Url = "http://127.0.0.1:" + port + "/";
+                ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Server.dll") + "\" " + Url)
                 {
-                    using (TcpClient client = new TcpClient("127.0.0.1", port)) return;
-                }
-                catch (SocketException)
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true,
+                    UseShellExecute = false
+                };
+                process = Process.Start(start);
+                process.OutputDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
+                for (int i = 0; i < 400 && !process.HasExited; i++)
                 {
-                    Thread.Sleep(50);
+                    lock (log)
+                    {
+                        if (log.ToString().Contains("listening on")) return;
+                    }
+                    Thread.Sleep(25);
                 }
+                if (!process.HasExited) process.Kill();
+                process.WaitForExit();
             }
             throw new InvalidOperationException("the server did not start");
         }
