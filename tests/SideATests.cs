@@ -13,25 +13,6 @@ namespace Tests
 
         static GM Gm { get { return GameObject.FindGameObjectWithTag("InnerBox").GetComponent<GM>(); } }
 
-        /// <summary>Runs more commands on the scene already started and returns what they printed.</summary>
-        static string Then(string commands)
-        {
-            StringWriter output = new StringWriter();
-            TextWriter console = System.Console.Out;
-            System.Console.SetOut(output);
-            UnityEngine.Debug.Out = output;
-            try
-            {
-                foreach (string line in commands.Split('\n')) Player.Program.Execute(line);
-            }
-            finally
-            {
-                System.Console.SetOut(console);
-                UnityEngine.Debug.Out = console;
-            }
-            return output.ToString();
-        }
-
         static string[] Dumps(string output) { return output.Split("time "); }
 
         static int CubesAt(string dump, string at) { return Regex.Matches(dump, @"cube \w+ at \(" + Regex.Escape(at)).Count; }
@@ -74,7 +55,7 @@ namespace Tests
             File.WriteAllText(prefs, "{}");
             Harness.Run("wait 3", "--seed", "1", "--prefs", prefs);
             Gm._score = 2;
-            string output = Then("down 540 400\ndrag 590 400\nup 590 400\nwait 1\ndump");
+            string output = Harness.Then("down 540 400\ndrag 590 400\nup 590 400\nwait 1\ndump");
             Assert.Contains("AudioSource Main Camera[0] Play", output);
             Assert.Contains("ParticleSystem Confetti(Clone) Play", output);
             Assert.Contains("cube 4 at", output);
@@ -112,7 +93,7 @@ namespace Tests
             mage.transform.position = new Vector3(0, 1.12f, 3f);
             Gm._cubesInBox.Add(mage);
             mage.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 10);
-            string wall = Then("wait 0.5\ndump");
+            string wall = Harness.Then("wait 0.5\ndump");
             Assert.Matches(@"cube 2 at \(0\.00, \d\.\d\d, 4\.95\)", wall);
             Assert.DoesNotContain("cube mage at (0", wall);
         }
@@ -153,7 +134,7 @@ namespace Tests
             Assert.Contains("AudioSource Main Camera[4] Pause", output);
             Assert.Contains("AudioSource Main Camera[5] Play", output);
 
-            string restarted = Then("send Canvas/Menu/ContinueBtn clickContinueBtn\nwait 2\ndump");
+            string restarted = Harness.Then("send Canvas/Menu/ContinueBtn clickContinueBtn\nwait 2\ndump");
             Assert.Contains("AudioSource Main Camera[4] Play", restarted);
             Assert.Matches(@"^\d+\.\d\d timeScale 1", Dumps(restarted)[1]);
             Assert.DoesNotContain("/Canvas/Menu", restarted);
@@ -203,9 +184,9 @@ namespace Tests
                 Object.Destroy(Gm._prepareCube);
                 Gm._prepareCube = Object.Instantiate(Resources.Load("Prefabs/Cube_" + cube) as GameObject);
                 Gm._prepareCube.transform.position = Gm._startPoint;
-                Then(Launch);
+                Harness.Then(Launch);
                 Assert.Equal(speed, Gm._prepareCube.GetComponent<Rigidbody>().velocity.z, 3);
-                Then("wait 1.6");
+                Harness.Then("wait 1.6");
             }
         }
 
@@ -214,18 +195,18 @@ namespace Tests
         {
             Harness.Run("wait 3", "--seed", "1");
             GameObject[] c = Board(("Bomb", 0, 1.1f), ("4", 0, 1.99f), ("8", 1.45f, 1.1f), ("32", -1.5f, 1.1f), ("16", 0, -0.45f));
-            Then("wait 0.02");
+            Harness.Then("wait 0.02");
             Assert.Equal(new[] { false, false, false, false, true }, c.Select(o => (bool)o));
             Assert.Equal("4/12", GameObject.Find("ScoreText").GetComponent<UnityEngine.UI.Text>().text);
             Assert.True(Sound(3).isPlaying);
 
             c = Board(("Bomb", 0, 4.9f), ("2", 1.2f, 4.5f), ("2", -1.5f, 3f));
             c[0].GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 5);
-            Then("wait 0.05");
+            Harness.Then("wait 0.05");
             Assert.Equal(new[] { false, false, true }, c.Select(o => (bool)o));
             c = Board(("Bomb", -1.9f, -5f), ("2", -1.5f, -4f));
             c[0].GetComponent<Rigidbody>().velocity = new Vector3(-5, 0, 0);
-            Then("wait 0.02");
+            Harness.Then("wait 0.02");
             Assert.True(c[0] && c[1]);
         }
 
@@ -236,7 +217,7 @@ namespace Tests
             GameObject[] c = Board(("524288", 0, 0), ("524288", 0, 1.5f), ("Mage", 1.5f, 0), ("524288", 1.5f, 1.5f));
             c[0].GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 10);
             c[2].GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 10);
-            Then("wait 0.2");
+            Harness.Then("wait 0.2");
             Assert.Equal(new[] { "2", "2" }, Gm._cubesInBox.Select(o => o.tag));
         }
 
@@ -245,13 +226,13 @@ namespace Tests
         {
             Harness.Run("wait 3", "--seed", "1");
             Board(("2", 0, -2.5f));
-            Then("wait 0.5");
+            Harness.Then("wait 0.5");
             Assert.Equal(1f, Time.timeScale);
             Board(("2", 0, -2.7f))[0].GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 5);
-            Then("wait 0.02");
+            Harness.Then("wait 0.02");
             Assert.Equal(1f, Time.timeScale);
             Board(("2", 0, -2.6f));
-            Then("wait 0.02");
+            Harness.Then("wait 0.02");
             Assert.Equal(0f, Time.timeScale);
             Assert.False(Sound(4).isPlaying);
             Assert.True(Sound(5).isPlaying);
@@ -271,7 +252,7 @@ namespace Tests
 
             Gm._score = 7;
             GameObject.Find("Canvas").transform.Find("Menu").gameObject.SetActive(true);
-            string reloaded = Then("send Canvas/Menu/ReloadBtn clickReloadBtn\nwait 0.1\ndump");
+            string reloaded = Harness.Then("send Canvas/Menu/ReloadBtn clickReloadBtn\nwait 0.1\ndump");
             Assert.Contains("ScoreText text \"7\"", reloaded);
             Assert.DoesNotContain("/Canvas/Menu", reloaded);
             Assert.Equal(1, CubesAt(reloaded, "0.00, 1.12, -4.00"));

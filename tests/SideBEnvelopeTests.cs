@@ -25,25 +25,6 @@ namespace Tests
             return Harness.Run(commands, all);
         }
 
-        /// <summary>Runs more commands on the scene already started and returns what they printed.</summary>
-        static string Then(string commands)
-        {
-            StringWriter output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            UnityEngine.Debug.Out = output;
-            try
-            {
-                foreach (string line in commands.Split('\n')) Player.Program.Execute(line);
-            }
-            finally
-            {
-                Console.SetOut(console);
-                UnityEngine.Debug.Out = console;
-            }
-            return output.ToString();
-        }
-
         /// <summary>Plays merges on the server as the game would post them, before the game starts.</summary>
         static void Combine(GameServer server, int count)
         {
@@ -128,7 +109,7 @@ namespace Tests
                 Start(server, "wait 3");
                 Touching("16", -1f, 0f);
                 Touching("32", 1f, 0f);
-                string[] dumps = Then("wait 1.5\ndump\nsend Canvas/NewNumberParent/name——1 onNormalGet\nwait 0.1\nsend Canvas/NewNumberParent/name——2 onDoubleGet\nwait 0.5\ndump\n"
+                string[] dumps = Harness.Then("wait 1.5\ndump\nsend Canvas/NewNumberParent/name——1 onNormalGet\nwait 0.1\nsend Canvas/NewNumberParent/name——2 onDoubleGet\nwait 0.5\ndump\n"
                     + "send Canvas/NewNumberParent/name——1 HappyGetOver\nsend Canvas/NewNumberParent/name——2 HappyGetOver\nwait 0.1\ndump").Split("time ");
                 Assert.Contains("name——1/OneView/OneNumBox/OneNumTxt text \"32\"", dumps[1]);
                 Assert.Contains("name——1/OneView/OneRewardBox/OneRewardTxt text \"0.05\"", dumps[1]);
@@ -201,7 +182,7 @@ namespace Tests
                 Assert.DoesNotContain("RedPackView", output.Substring(output.IndexOf("time ")));
                 Assert.Contains("/Canvas/passReward/cornerMark/Text text \"1\"", output);
                 Touching("16", 0f, 0f);
-                output = Then("wait 1.5\nsend Canvas/NewNumberParent/name——1 onDoubleGet\nwait 0.5\ndump");
+                output = Harness.Then("wait 1.5\nsend Canvas/NewNumberParent/name——1 onDoubleGet\nwait 0.5\ndump");
                 Assert.Contains("Host: showRewardedVideo first_red_envelope_reward failed", output);
                 Assert.DoesNotContain("name——1", output);
             }
@@ -225,7 +206,7 @@ namespace Tests
                 r.Post_RedEnvelopeSubmit(TouchUIType.AutoLevelUp, "0.30", MissionId.LEVELUP, true, 2);
                 r.Post_RedEnvelopeSubmit(TouchUIType.AutoLevelUp, "0.30", MissionId.LEVELUP, false, 2);
                 r.Post_RedEnvelopeSubmit(TouchUIType.MainUISuspend, "0.10", MissionId.SUSPEND, false, 3);
-                Then("wait 0.5");
+                Harness.Then("wait 0.5");
                 string log = server.Log;
                 string next = "POST /hp/api/v1/redEnvelope/next [^\n]*\"sign\":\"\\w+\",", submit = "POST /hp/api/v1/redEnvelope/submit [^\n]*\"sign\":\"\\w+\",";
                 Assert.Matches(next + "\"level\":\"2\",\"missionId\":\"level_", log);
@@ -246,11 +227,11 @@ namespace Tests
             {
                 Start(server, "wait 3");
                 Touching("16", 0f, 0f);
-                Then("wait 1.5\nsend Canvas/NewNumberParent/name——1 onNormalGet\nwait 0.5\nsend Canvas/NewNumberParent/name——1 HappyGetOver\n"
+                Harness.Then("wait 1.5\nsend Canvas/NewNumberParent/name——1 onNormalGet\nwait 0.5\nsend Canvas/NewNumberParent/name——1 HappyGetOver\n"
                     + "send Canvas/passReward onBtnTouchSuspendReward\nwait 0.5\nsend " + Pack + " OpenRedPack\nwait 0.5\nsend " + Pack + " CloseRedPackViewOnOpen\nwait 0.5");
                 RequestServer._instance.Post_RedEnvelopeNext(TouchUIType.NewNumberGet, MissionId.NEWNUMBER, -1, 32);
                 RequestServer._instance.Post_RedEnvelopeNext(TouchUIType.MainUILevelUp, MissionId.LEVELUP);
-                string output = Then("send Canvas/passReward onBtnTouchSuspendReward\nsend RequestServer Post_Combine 0\nwait 0.1\ndump");
+                string output = Harness.Then("send Canvas/passReward onBtnTouchSuspendReward\nsend RequestServer Post_Combine 0\nwait 0.1\ndump");
                 Assert.Contains("\"reward\":\"0.00\"", server.Log);
                 Assert.Contains("没奖励", output);
                 Assert.DoesNotContain("name——", output);
