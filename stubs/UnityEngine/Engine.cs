@@ -409,8 +409,10 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Messages are not sent to inactive objects, as in Unity.</summary>
         internal static void SendMessage(GameObject go, string methodName, object value, bool requireReceiver)
         {
+            if (!go.activeInHierarchy) return;
             bool received = false;
             foreach (Component c in new List<Component>(go.components))
             {
