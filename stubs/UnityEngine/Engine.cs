@@ -450,16 +450,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, object which)
-        {
-            foreach (Coroutine co in coroutines)
-            {
-                if (co.owner != owner) continue;
-                if (which == null || which == co || which == co.root || which is string s && co.methodName == s) co.done = true;
-            }
-            coroutines.RemoveAll(c => c.done);
-        }
-
         static void Advance(Coroutine co)
         {
             while (true)
@@ -523,14 +513,9 @@ namespace UnityEngine
             invokes.Add(new InvokeEntry { target = target, method = method, due = Time.timeExact + time, repeat = repeat });
         }
 
-        internal static void CancelInvoke(MonoBehaviour target, string method)
+        internal static void CancelInvoke(MonoBehaviour target)
         {
-            invokes.RemoveAll(e => e.target == (object)target && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invokes.Exists(e => e.target == (object)target && e.method == method);
+            invokes.RemoveAll(e => e.target == (object)target);
         }
 
         static void RunInvokes()
@@ -551,9 +536,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal readonly string methodName;
         internal bool done;
         internal int waitFrame;
         internal double waitTime;
@@ -562,11 +545,7 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
             stack.Push(routine);
-            string typeName = routine.GetType().Name;
-            int lt = typeName.IndexOf('<'), gt = typeName.IndexOf('>');
-            methodName = lt >= 0 && gt > lt ? typeName.Substring(lt + 1, gt - lt - 1) : typeName;
         }
     }
 
@@ -576,8 +555,6 @@ namespace UnityEngine
 
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -593,7 +570,5 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 }

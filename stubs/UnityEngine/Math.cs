@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public static Vector2 zero { get { return new Vector2(0, 0); } }
 
-        public static Vector2 one { get { return new Vector2(1, 1); } }
-
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
@@ -30,8 +28,6 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-
-        public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 
         public override bool Equals(object o) { return o is Vector2 v && v.x == x && v.y == y; }
 
@@ -87,13 +83,6 @@ namespace UnityEngine
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-
-        public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-
-        public static Vector3 Cross(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -172,32 +161,13 @@ namespace UnityEngine
         public override string ToString() { return eulerAngles.ToString(); }
     }
 
-    public struct Color
-    {
-        public float r, g, b, a;
-
-        public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-        public static Color white { get { return new Color(1, 1, 1); } }
-
-        public static Color black { get { return new Color(0, 0, 0); } }
-
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
-    }
-
     public struct Rect
     {
         public float x, y, width, height;
 
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-        public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } }
-
-        public Vector2 size { get { return new Vector2(width, height); } }
-
         public bool Contains(Vector2 p) { return p.x >= x && p.x <= x + width && p.y >= y && p.y <= y + height; }
-
-        public bool Contains(Vector3 p) { return Contains(new Vector2(p.x, p.y)); }
     }
 
     public static class Mathf
@@ -208,30 +178,13 @@ namespace UnityEngine
 
         public static float Max(float a, float b) { return a > b ? a : b; }
 
-        public static int Min(int a, int b) { return a < b ? a : b; }
-
-        public static int Max(int a, int b) { return a > b ? a : b; }
-
-        public static float Abs(float f) { return Math.Abs(f); }
-
         public static float Cos(float f) { return (float)Math.Cos(f); }
-
-        public static float Sin(float f) { return (float)Math.Sin(f); }
 
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 
-        public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
-
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
 
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-
-        public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
     }
 }

@@ -102,8 +102,6 @@ namespace UnityEngine
 
         public void SetActive(bool value) { Engine.SetActive(this, value); }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public Component AddComponent(Type type) { return Engine.AddComponent(this, type); }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -148,13 +146,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = true)
-        {
-            List<T> list = new List<T>(GetComponents<T>());
-            foreach (Transform child in transform.children) list.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
-            return list.ToArray();
-        }
-
         public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
         public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, true); }
@@ -168,8 +159,6 @@ namespace UnityEngine
             List<GameObject> all = Engine.FindWithTag(tag);
             return all.Count > 0 ? all[0] : null;
         }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
     }
 
     public class Component : Object
@@ -192,11 +181,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = true) { return owner.GetComponentsInChildren<T>(includeInactive); }
-
         public void SendMessage(string methodName, object value = null) { owner.SendMessage(methodName, value); }
-
-        public bool CompareTag(string t) { return owner.tag == t; }
 
         /// <summary>Called by the engine when the component has been attached.</summary>
         internal virtual void Attached() { }
@@ -251,28 +236,16 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, args));
         }
 
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, routine); }
-
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
-
-        public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, methodName); }
-
-        public void StopAllCoroutines() { Engine.StopCoroutine(this, (object)null); }
-
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
 
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
+        public void CancelInvoke() { Engine.CancelInvoke(this); }
 
         public static void print(object message) { Debug.Log(message); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentTransform;
@@ -290,19 +263,9 @@ namespace UnityEngine
 
         public Quaternion rotation { get; set; } = Quaternion.identity;
 
-        public Quaternion localRotation { get { return rotation; } set { rotation = value; } }
-
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-
-        public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
-
-        public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -316,15 +279,6 @@ namespace UnityEngine
             if (worldPositionStays) position = world;
             Engine.HierarchyChanged(gameObject, wasActive);
         }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform == null) return;
-            parentTransform.children.Remove(this);
-            parentTransform.children.Insert(Math.Min(index, parentTransform.children.Count), this);
-        }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public Transform Find(string n)
         {
@@ -344,12 +298,6 @@ namespace UnityEngine
 
         public void Rotate(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle, axis) * rotation; }
 
-        public void Rotate(Vector3 eulers) { rotation = rotation * Quaternion.Euler(eulers); }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
-        public void Translate(Vector3 v) { position += v; }
-
         internal override void CopyTo(Component clone, Func<object, object> remap)
         {
             Transform t = (Transform)clone;
@@ -361,28 +309,4 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public RequireComponent(Type type) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max) { }
-    }
 }

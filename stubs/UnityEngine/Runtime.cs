@@ -17,14 +17,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledDeltaTime { get; private set; }
-
-        public static float unscaledTime { get; private set; }
-
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-
-        public static float fixedDeltaTime { get { return Engine.FrameTime; } }
-
         public static int frameCount { get; private set; }
 
         public static float timeScale { get { return scale; } set { scale = value < 0 ? 0 : value; } }
@@ -32,8 +24,6 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
-            unscaledTime += dt;
             deltaTime = dt * scale;
             timeExact += deltaTime;
         }
@@ -43,8 +33,6 @@ namespace UnityEngine
             timeExact = 0;
             scale = 1f;
             deltaTime = 0;
-            unscaledDeltaTime = 0;
-            unscaledTime = 0;
             frameCount = 0;
         }
     }
@@ -60,8 +48,6 @@ namespace UnityEngine
 
         /// <summary>A float from min to max, both included.</summary>
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-
-        public static float value { get { return (float)rng.NextDouble(); } }
     }
 
     public static class Screen
@@ -78,20 +64,12 @@ namespace UnityEngine
         /// <summary>The folder of files shipped with the game; the start sets it.</summary>
         public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
-        public static string persistentDataPath { get { return Path.GetTempPath(); } }
-
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-
         public static void Quit()
         {
             Debug.Log("Application.Quit");
             Engine.QuitRequested = true;
         }
-
-        public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
     }
-
-    public enum RuntimePlatform { Android = 11, IPhonePlayer = 8 }
 
     public static class Debug
     {
@@ -105,8 +83,6 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write("", message); }
-
-        public static void LogWarning(object message) { Write("Warning: ", message); }
 
         public static void LogError(object message) { Write("Error: ", message); }
 
@@ -147,8 +123,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Set(key, value); }
 
-        public static void SetFloat(string key, float value) { Set(key, value); }
-
         public static void SetString(string key, string value) { Set(key, value); }
 
         public static int GetInt(string key, int defaultValue = 0)
@@ -156,22 +130,9 @@ namespace UnityEngine
             return values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
-        }
-
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            values.Remove(key);
-            Save();
         }
 
         public static void DeleteAll()
@@ -205,15 +166,9 @@ namespace UnityEngine
         public Vector2 mousePosition { get; set; }
     }
 
-    public class AudioClip : Object { }
-
     public class AudioSource : Behaviour
     {
         bool playing;
-
-        public AudioClip clip;
-        public bool loop;
-        public float volume = 1f;
 
         public bool isPlaying { get { return playing; } }
 
@@ -234,19 +189,11 @@ namespace UnityEngine
             playing = false;
             Debug.Log(Label() + " Pause");
         }
-
-        public void Stop()
-        {
-            playing = false;
-            Debug.Log(Label() + " Stop");
-        }
     }
 
     public class ParticleSystem : Component
     {
         public void Play() { Debug.Log("ParticleSystem " + gameObject.name + " Play at " + transform.position); }
-
-        public void Stop() { }
     }
 
     public class Texture : Object
@@ -286,8 +233,6 @@ namespace UnityEngine
         }
     }
 
-    public class Material : Object { }
-
     public static class Resources
     {
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
@@ -302,8 +247,6 @@ namespace UnityEngine
         internal static void Clear() { assets.Clear(); }
 
         public static Object Load(string path) { return assets.TryGetValue(path, out Object o) ? o : null; }
-
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
     }

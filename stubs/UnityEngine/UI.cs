@@ -107,21 +107,8 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
-    public class UnityEvent
-    {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-
-        public void RemoveAllListeners() { listeners.Clear(); }
-
-        public void Invoke()
-        {
-            foreach (UnityAction a in new List<UnityAction>(listeners)) a();
-        }
-    }
+    /// <summary>Present so that the namespace exists; the scripts call nothing in it.</summary>
+    public class UnityEvent { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -134,14 +121,12 @@ namespace UnityEngine.UI
 {
     public class Graphic : UnityEngine.EventSystems.UIBehaviour
     {
-        public Color color = Color.white;
         public bool raycastTarget = true;
     }
 
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
@@ -153,25 +138,14 @@ namespace UnityEngine.UI
         public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
     }
 
-    public class Selectable : UnityEngine.EventSystems.UIBehaviour
-    {
-        public bool interactable = true;
-    }
+    public class Selectable : UnityEngine.EventSystems.UIBehaviour { }
 
-    public class Button : Selectable
-    {
-        public class ButtonClickedEvent : UnityEngine.Events.UnityEvent { }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
-    }
+    public class Button : Selectable { }
 
     public class Slider : Selectable
     {
         float current;
 
-        public float minValue = 0f;
-        public float maxValue = 1f;
-
-        public float value { get { return current; } set { current = Mathf.Clamp(value, minValue, maxValue); } }
+        public float value { get { return current; } set { current = Mathf.Clamp01(value); } }
     }
 }
