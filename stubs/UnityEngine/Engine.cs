@@ -25,9 +25,6 @@ namespace UnityEngine
         /// <summary>Called at the start of every frame, before the scripts run.</summary>
         public static event Action BeforeFrame;
 
-        /// <summary>The physics step, filled by the physics part of the stand-in.</summary>
-        internal static Action<float> PhysicsStep = Physics.Step;
-
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
 
@@ -93,7 +90,7 @@ namespace UnityEngine
                     if (result is IEnumerator routine) StartCoroutine(mb, routine);
                 }
             }
-            if (Time.deltaTime > 0 && PhysicsStep != null) PhysicsStep(Time.deltaTime);
+            if (Time.deltaTime > 0) Physics.Step(Time.deltaTime);
             foreach (MonoBehaviour mb in Behaviours())
             {
                 if (mb.started && Object.Alive(mb) && mb.isActiveAndEnabled) Call(mb, "Update", null);

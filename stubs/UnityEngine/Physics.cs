@@ -78,7 +78,7 @@ namespace UnityEngine
         /// <summary>
         /// One step: friction, gravity and velocity move the bodies that have a box collider; the
         /// board stops them; boxes that begin to touch get OnCollisionEnter on both objects, then
-        /// are pushed apart on the shallowest axis and stop on it. Set as Engine.PhysicsStep.
+        /// are pushed apart on the shallowest axis and stop on it. Engine.Step runs it once a frame.
         /// </summary>
         internal static void Step(float dt)
         {
