@@ -85,6 +85,10 @@ namespace Player
             local.htmlText = "<html><body><p>Page from text.</p></body></html>";
             TopSceneManager top = Obj("TopSceneManager").AddComponent<TopSceneManager>();
             top.webview = Obj("WebView", null, null, typeof(UniWebView));
+            UniWebView countDownPage = top.webview.GetComponent<UniWebView>();
+            countDownPage.url = UniWebViewHelper.streamingAssetURLForPath("local.html");
+            countDownPage.loadOnStart = true;
+            countDownPage.autoShowWhenLoadComplete = true;
             top.webview.SetActive(false);
             top.countDownText = Label("CountDownText", UI("CountDownBox", canvas, 540, 1660, 200, 40));
             Obj("EventSystem", null, null, typeof(UnityEngine.EventSystems.EventSystem));

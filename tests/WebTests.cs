@@ -53,7 +53,7 @@ namespace Tests
             Assert.Contains("CountDownText text \"Show web view in 1s\"", dumps[2]);
             Assert.DoesNotContain("/WebView", dumps[2]);
             Assert.Contains("CountDownText text \"Show web view in 0s\"", dumps[3]);
-            Assert.Contains("/WebView", dumps[3]);
+            Assert.Matches(@"\n/WebView web view shown file:///\S+/StreamingAssets/local\.html\n", dumps[3]);
             Assert.Contains("CountDownText text \"Show web view in 0s\"", dumps[4]);
         }
 

@@ -1,5 +1,5 @@
-// Stand-in for the UniWebView plug-in (a native web view): it keeps the url, the tool-bar flag and
-// the visibility, and prints what it loads and shows.
+// Stand-in for the UniWebView plug-in (a native web view): it keeps the url, the tool-bar flag, the two
+// start settings and the visibility, and prints what it loads and shows.
 using System;
 using System.IO;
 using UnityEngine;
@@ -31,8 +31,17 @@ public class UniWebView : MonoBehaviour
 
     public string url;
     public bool toolBarShow;
+    public bool loadOnStart;
+    public bool autoShowWhenLoadComplete;
 
     public bool visible { get; private set; }
+
+    void Start()
+    {
+        if (!loadOnStart) return;
+        Load();
+        if (autoShowWhenLoadComplete) Show();
+    }
 
     public void Load()
     {
