@@ -165,8 +165,9 @@ public class Collider : MonoBehaviour
         if (mytag == othertag && isCollider == false)
         {
 
-            // Set before any other work, so a second contact arriving later does nothing here.
-            isCollider = true;
+            // Set before any other work, so a second contact arriving later does nothing here. Two
+            // bombs or two wildcards leave it clear, so each can still detonate or merge later.
+            isCollider = Array.IndexOf(arr, mytag) > -1;
             // With AorB on, the first contact of two wildcards only reports item use and does not
             // merge.
             if (JavaAndUnity._instance.AorB && !isSendReqMeage && mytag == "mage" && othertag == "mage")
@@ -175,7 +176,7 @@ public class Collider : MonoBehaviour
                 isSendReqMeage = true;
                 collision.gameObject.transform.GetComponent<Collider>().isSendReqMeage = true;
             }
-            else
+            else if (isCollider)
             {
                 playMergeVoice();
                 try
@@ -497,8 +498,11 @@ public class Collider : MonoBehaviour
         }
         else if (mytag == "mage" && isCollider == false && othertag == "Wall" && !isMeage)
 		{
-            // isCollider and isMeage are set before the z check, so a wildcard that hits a wall
-            // below z -3.5 is never handled again.
+            // A wildcard that hits a wall below z -3.5 is ignored and stays free to merge later.
+            if (transform.position.z < -3.5f)
+            {
+                return;
+            }
             isCollider = true;
             if (!isSendReqMeage)
             {
@@ -510,10 +514,6 @@ public class Collider : MonoBehaviour
             }
 
             isMeage = true;
-            if (transform.position.z < -3.5f)
-            {
-                return;
-            }
             // A wildcard that hits a wall becomes a 2 cube at its own position.
             Destroy(gameObject);
 

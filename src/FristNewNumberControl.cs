@@ -29,6 +29,15 @@ public class FristNewNumberControl : MonoBehaviour
     {
         RequestServer._instance.RedEnvelopeNext_Handler += onShowRedPackView;
     }
+
+    private void OnDestroy()
+    {
+        // The server singleton may already be gone at scene teardown.
+        if (RequestServer._instance != null)
+        {
+            RequestServer._instance.RedEnvelopeNext_Handler -= onShowRedPackView;
+        }
+    }
     public void onShowRedPackView(string info)
     {
         RootObject missionPath = LitJson.JsonMapper.ToObject<RootObject>(info);

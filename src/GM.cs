@@ -201,7 +201,7 @@ public class GM : MonoBehaviour
         }
         scoreText = GameObject.FindGameObjectsWithTag("ScoreText")[0].GetComponent<Text>();
         levelText = GameObject.FindGameObjectsWithTag("LevelText")[0].GetComponent<Text>();
-        cashPanelText = cashPanel.GetComponentInChildren<Text>();
+        cashPanelText = cashPanel.GetComponentInChildren<Text>(true);
         GXHDITEM.SetActive(false);
     }
     public System.Collections.IEnumerator removeAim() {
@@ -813,12 +813,13 @@ public class GM : MonoBehaviour
             {
                 cashMoving = false;
                 // More than ten merges since the last post fetch the whole home page instead of
-                // posting a combine count.
+                // posting a combine count; either way the count starts again.
                 if (compoundNum > 0)
                 {
                     if (compoundNum > 10)
                     {
                         RequestServer._instance.Post_Home_Page();
+                        compoundNum = 0;
                     }
                     else {
                         Debug.Log("操作完一次的数量" + compoundNum);

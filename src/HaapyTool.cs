@@ -61,8 +61,8 @@ public class HaapyTool : MonoBehaviour
     }
 
     /// <summary>
-    /// The component on this object is reused. Handlers are added again on every call, so a second
-    /// ShowWeb makes CloseWebView run more than once per close.
+    /// The component on this object is reused. Handlers are taken off before they are added, so
+    /// CloseWebView runs once per close however often ShowWeb is called.
     /// </summary>
     private void CreateWebView()
     {
@@ -71,8 +71,10 @@ public class HaapyTool : MonoBehaviour
         {
             curWebView = gameObject.AddComponent<UniWebView>();
         }
+        curWebView.OnWebViewShouldClose -= CloseWebView;
         curWebView.OnWebViewShouldClose += CloseWebView;
 
+        curWebView.InsetsForScreenOreitation -= this.InsetsForScreenOreitation;
         curWebView.InsetsForScreenOreitation += this.InsetsForScreenOreitation;
         curWebView.toolBarShow = false;
         curWebView.CleanCache();

@@ -179,7 +179,7 @@ public class HeadPortraitBtnController : MonoBehaviour
 				Texture2D texture = new Texture2D(_width, _height);
 				www.LoadImageIntoTexture(texture);//将图片信息赋给贴图
 												  //使用图片纹理创建Sprite
-				Sprite m_sprite = Sprite.Create(texture, new Rect(0, 0, _width, _height), new Vector2(0.5f, 0.5f));
+				Sprite m_sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 				_imageComp.sprite = m_sprite;//将Sprite赋给image组件
 			}
 		}//请求完成后，系统自动销毁该www对象
@@ -206,8 +206,8 @@ public class HeadPortraitBtnController : MonoBehaviour
 			else if (uwr.isDone)
 			{
 				//获取请求资源的宽度和高度
-				int _width = 1920;
-				int _height = 1080;
+				int _width = DownloadHandlerTexture.GetContent(uwr).width;
+				int _height = DownloadHandlerTexture.GetContent(uwr).height;
 				//获取请求资源的信息
 				Texture2D texture = new Texture2D(_width, _height);
 				Sprite m_sprite = Sprite.Create(DownloadHandlerTexture.GetContent(uwr), new Rect(0, 0, _width, _height), new Vector2(0.5f, 0.5f));

@@ -22,14 +22,18 @@ public class LocalHTMLSceneManager : MonoBehaviour
     }
     UniWebView CreateWebView()//创建网页
     {
-        // Reuses the object named WebView if one exists. A UniWebView component is added on every
-        // call.
+        // Reuses the object named WebView if one exists, and its UniWebView component if it has
+        // one.
         GameObject go = GameObject.Find("WebView");
         if (go == null)
         {
             go = new GameObject("WebView");
         }
-        UniWebView webview = go.AddComponent<UniWebView>();
+        UniWebView webview = go.GetComponent<UniWebView>();
+        if (webview == null)
+        {
+            webview = go.AddComponent<UniWebView>();
+        }
         webview.toolBarShow = true;
         return webview;
     }

@@ -246,7 +246,10 @@ public class RedPackView : MonoBehaviour
                 JavaAndUnity._instance.showInterstitialAd();
             }
         }
-        JavaAndUnity._instance.showInterstitialAd();
+        else
+        {
+            JavaAndUnity._instance.showInterstitialAd();
+        }
     }
     public void GetServerReward(TouchUIType touchUIType, string rewardType, int UIType)
     {

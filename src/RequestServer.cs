@@ -125,7 +125,7 @@ public class RequestServer : MonoBehaviour
         //拼接url
         string URL = _Domain + apiUrl;
         //获取数据
-        byte[] bodyRaw = Encoding.Default.GetBytes(jsonD);
+        byte[] bodyRaw = Encoding.UTF8.GetBytes(jsonD);
         // Posts to _Domain plus apiUrl, but dispatches on apiUrl alone, so the path strings must
         // stay unique.
         UnityWebRequest requestPost = new UnityWebRequest(URL, "POST");
@@ -148,6 +148,7 @@ public class RequestServer : MonoBehaviour
             //分发～
             DispatchInfo(apiUrl, serverBack);
         }
+        requestPost.Dispose();
     }
 
     IEnumerator GetTexture()

@@ -151,7 +151,9 @@ public class mySetUp : MonoBehaviour
         {
             curWebView = gameObject.AddComponent<UniWebView>();
         }
+        curWebView.OnWebViewShouldClose -= CloseWebView;
         curWebView.OnWebViewShouldClose += CloseWebView;
+        curWebView.InsetsForScreenOreitation -= InsetsForScreenOreitation;
         curWebView.InsetsForScreenOreitation += InsetsForScreenOreitation;
         curWebView.toolBarShow = false;
         // Cache and cookies are cleared on every open, so each page loads without saved state.

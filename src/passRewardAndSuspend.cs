@@ -21,7 +21,7 @@ public class passRewardAndSuspend : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        passRewardNum = cornerMark.GetComponentInChildren<Text>();
+        passRewardNum = cornerMark.GetComponentInChildren<Text>(true);
         // Deactivating here does not stop the rest of Start, so both handlers are still registered
         // when the object is hidden.
         if (JavaAndUnity._instance.GetAorB())

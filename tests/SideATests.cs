@@ -96,6 +96,12 @@ namespace Tests
             string wall = Harness.Then("wait 0.5\ndump");
             Assert.Matches(@"cube 2 at \(0\.00, \d\.\d\d, 4\.95\)", wall);
             Assert.DoesNotContain("cube mage at (0", wall);
+
+            // A wall touched in the start area leaves the wildcard free to merge later.
+            GameObject[] c = Board(("Mage", -1.9f, -5f), ("2", -1.5f, -2.5f));
+            c[0].GetComponent<Rigidbody>().velocity = new Vector3(-2, 0, 8);
+            Harness.Then("wait 1");
+            Assert.False(c[0] || c[1]);
         }
 
         [Fact]
@@ -204,6 +210,13 @@ namespace Tests
             c[0].GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 5);
             Harness.Then("wait 0.05");
             Assert.Equal(new[] { false, false, true }, c.Select(o => (bool)o));
+            // Two bombs meeting leave each other free to detonate on a cube later.
+            c = Board(("Bomb", 0, 1f), ("Bomb", 0, 2f), ("2", 1.5f, 2f));
+            c[0].GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 5);
+            Assert.DoesNotContain("exception:", Harness.Then("wait 0.05"));
+            c[1].GetComponent<Rigidbody>().velocity = new Vector3(5, 0, 0);
+            Harness.Then("wait 0.3");
+            Assert.False(c[2]);
             c = Board(("Bomb", -1.9f, -5f), ("2", -1.5f, -4f));
             c[0].GetComponent<Rigidbody>().velocity = new Vector3(-5, 0, 0);
             Harness.Then("wait 0.02");

@@ -67,6 +67,15 @@ namespace Tests
                 Assert.Contains("/Canvas/MoneyBg/CashBalance text \"0.01\"", dumps[2]);
                 Assert.Contains("ScoreText text \"100/1000\"", dumps[2]);
                 Assert.Contains("cube 4 at (0.50", dumps[2]);
+
+                // Past ten merges the home page is fetched instead, and the count starts again.
+                Gm.compoundNum = 10;
+                Touching("2", -1.5f, 0f);
+                Harness.Then("wait 2.5");
+                Touching("2", 1.5f, 0f);
+                Harness.Then("wait 2.5");
+                string after = server.Log.Substring(log.Length);
+                Assert.Matches("home_page[\\s\\S]*\"count\":1}", after);
             }
         }
 
@@ -139,7 +148,7 @@ namespace Tests
                 Assert.Contains("余额:0.40元</color></size>\n\n再赚29.60元即可提现", dumps[3]);
                 Assert.Contains("/Canvas/MoneyBg/CashSlider value 0.013", dumps[3]);
                 Assert.DoesNotContain("cornerMark", dumps[3]);
-                Assert.Contains("Host: showInterstitialAd", dumps[3]);
+                Assert.DoesNotContain("Host: showInterstitialAd", dumps[3]); // below ADConfig's count of 4
                 Assert.DoesNotContain("RedPackView", dumps[4]);
                 Assert.Contains("MaingTip(Clone)/Text text \"没有待领取红包哦,快去冲关赢红包吧!\"", dumps[4]);
             }

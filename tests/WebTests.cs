@@ -42,7 +42,7 @@ namespace Tests
             Assert.Contains("UniWebView LoadHTMLString <html><body><p>Page from text.</p></body></html>", output);
             Match webView = Regex.Match(output, @"\n/WebView (.*)\n");
             Assert.Single(Regex.Matches(output, @"\n/WebView"));
-            Assert.Matches(@"^web view shown file:///\S+local\.html web view shown$", webView.Groups[1].Value);
+            Assert.Matches(@"^web view shown file:///\S+local\.html$", webView.Groups[1].Value);
         }
 
         [Fact]

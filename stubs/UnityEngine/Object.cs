@@ -132,10 +132,12 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(true); }
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
+        /// <summary>Without includeInactive, objects inactive in the hierarchy are skipped, as in Unity.</summary>
         public T GetComponentInChildren<T>(bool includeInactive)
         {
+            if (!includeInactive && !activeInHierarchy) return default(T);
             T own = GetComponent<T>();
             if (own != null) return own;
             foreach (Transform child in transform.children)

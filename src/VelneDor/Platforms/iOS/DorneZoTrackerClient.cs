@@ -79,12 +79,12 @@ namespace VelneDor.Platforms.iOS
         public event EventHandler<TrackerAdUnitEventArgs> OnAdUnitRewardFailed;
 
         /// <summary>
-        /// Destroy only clears the field. It does not go through the TrackerPtr setter, so no
-        /// native release call is made here.
+        /// Clearing the pointer goes through the TrackerPtr setter, which releases the native
+        /// tracker.
         /// </summary>
         public void Destroy()
         {
-            mTrackerPtr = IntPtr.Zero;
+            TrackerPtr = IntPtr.Zero;
         }
 
         /// <summary>

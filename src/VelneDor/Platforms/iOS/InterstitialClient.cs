@@ -189,7 +189,13 @@ namespace VelneDor.Platforms.iOS
             // Destroy runs first, while the GCHandle is still valid, so native callbacks raised
             // during teardown can still resolve this client.
             Destroy();
-            GCHandle.FromIntPtr(mInterstitialClientPtr).Free();
+            // The zero check and reset let Dispose run more than once without freeing the handle
+            // twice.
+            if (mInterstitialClientPtr != IntPtr.Zero)
+            {
+                GCHandle.FromIntPtr(mInterstitialClientPtr).Free();
+                mInterstitialClientPtr = IntPtr.Zero;
+            }
             // Stops the finalizer from running Dispose a second time, which would free the
             // GCHandle twice.
             GC.SuppressFinalize(this);

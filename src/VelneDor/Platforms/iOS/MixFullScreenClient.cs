@@ -216,7 +216,13 @@ namespace VelneDor.Platforms.iOS
             // Destroy runs before the handle is freed, so callbacks fired during destroy can still
             // resolve this client.
             Destroy();
-            GCHandle.FromIntPtr(mMixFullScreenClientPtr).Free();
+            // The zero check and reset let Dispose run more than once without freeing the handle
+            // twice.
+            if (mMixFullScreenClientPtr != IntPtr.Zero)
+            {
+                GCHandle.FromIntPtr(mMixFullScreenClientPtr).Free();
+                mMixFullScreenClientPtr = IntPtr.Zero;
+            }
             // Prevents the finalizer from freeing the GCHandle a second time.
             GC.SuppressFinalize(this);
         }

@@ -303,7 +303,13 @@ namespace VelneDor.Platforms.iOS
         {
             // Destroy runs while the handle is still valid, then the handle is freed.
             Destroy();
-            GCHandle.FromIntPtr(mMixViewClientPtr).Free();
+            // The zero check and reset let Dispose run more than once without freeing the handle
+            // twice.
+            if (mMixViewClientPtr != IntPtr.Zero)
+            {
+                GCHandle.FromIntPtr(mMixViewClientPtr).Free();
+                mMixViewClientPtr = IntPtr.Zero;
+            }
             // Without this, the finalizer would call Dispose and free the handle twice.
             GC.SuppressFinalize(this);
         }

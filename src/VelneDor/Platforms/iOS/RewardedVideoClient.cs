@@ -201,7 +201,13 @@ namespace VelneDor.Platforms.iOS
             // Frees the handle that native callbacks rely on; any callback arriving afterwards
             // resolves a freed handle.
             Destroy();
-            ((GCHandle)mRewardedVideoClientPtr).Free();
+            // The zero check and reset let Dispose run more than once without freeing the handle
+            // twice.
+            if (mRewardedVideoClientPtr != IntPtr.Zero)
+            {
+                ((GCHandle)mRewardedVideoClientPtr).Free();
+                mRewardedVideoClientPtr = IntPtr.Zero;
+            }
             // Prevents the finalizer from calling Dispose again and freeing the handle twice.
             GC.SuppressFinalize(this);
         }
