@@ -57,7 +57,7 @@ public class FristNewNumberControl : MonoBehaviour
                 var mm = Resources.Load("Prefabs/UIPrefabs/NewNumberBg") as GameObject;
 
                 GameObject showView;
-                showView = (GameObject)Instantiate(mm, gameObject.transform);
+                showView = Instantiate(mm, gameObject.transform);
                 showView.transform.gameObject.GetComponent<EveryNewNumberView>().SetUI(info, everyView);
                 showView.name = "name" + "——" + everyView;
             }

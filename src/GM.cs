@@ -534,7 +534,7 @@ public class GM : MonoBehaviour
             {
                 hintInfo = "进度已满100%,可进行提现";
                 cashSlider.value = 1;
-                cashTxtHint.text = hintInfo.ToString();
+                cashTxtHint.text = hintInfo;
                 
             }
             else
@@ -542,7 +542,7 @@ public class GM : MonoBehaviour
                 cashTxtHint.transform.parent.gameObject.SetActive(true);
                 hintInfo = String.Format("差{0}%即可提现 看视频增加进度", (100f - float.Parse(mainInfo.data.rate)).ToString("f2"));
                 cashSlider.value = float.Parse(mainInfo.data.rate) / 100;
-                cashTxtHint.text = hintInfo.ToString();
+                cashTxtHint.text = hintInfo;
             }
 
             _score = int.Parse(mainInfo.data.hpIntegral);
@@ -1151,7 +1151,7 @@ public class GM : MonoBehaviour
             int avgInt = (int)Math.Floor((float)avg / _cubesInBox.Count);
             if (avgInt >= 2)
             {
-                randIndex = UnityEngine.Random.Range(0, (int)Math.Floor((float)(avgInt / 2f)));
+                randIndex = UnityEngine.Random.Range(0, (int)Math.Floor(avgInt / 2f));
             }
             else
             {
@@ -1430,7 +1430,7 @@ public class GM : MonoBehaviour
         cashBalance = money;
         cashTxtBalance.text = "" + cashBalance;
         // progress is a percentage: 62.5 sets the slider to 0.625 and leaves "37.50" in the hint.
-        cashSlider.value = (float)progress / (float)100;
+        cashSlider.value = progress / 100;
         float left = 100f - progress;
         string hintInfo = "";
         if (left <= 0)

@@ -124,7 +124,7 @@ public class HeadPortraitBtnController : MonoBehaviour
 			print("---load Succeed---");
 			Texture2D texture2Dsss = www.texture;
 			// The sprite covers the whole downloaded texture, with its pivot at the centre.
-			Sprite mySprite = Sprite.Create((Texture2D)texture2Dsss, new Rect(0, 0, texture2Dsss.width, texture2Dsss.height), new Vector2(0.5f, 0.5f));
+			Sprite mySprite = Sprite.Create(texture2Dsss, new Rect(0, 0, texture2Dsss.width, texture2Dsss.height), new Vector2(0.5f, 0.5f));
 			image.sprite = mySprite;
 			isLoadHead = true;
 		}

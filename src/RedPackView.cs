@@ -212,14 +212,14 @@ public class RedPackView : MonoBehaviour
     {
         // Closing the envelope unopened may show a full-screen interstitial if ADConfig allows it
         // for this type.
-        if (RedType == MissionId.SUSPEND.ToString())
+        if (RedType == MissionId.SUSPEND)
         {
             if (ADConfig._instance.quanPingIsShow(RedType))
             {
                 JavaAndUnity._instance.showFullInterstitialAd();
             }
         }
-        else if (RedType == MissionId.LEVELUP.ToString())
+        else if (RedType == MissionId.LEVELUP)
         {
             if (ADConfig._instance.quanPingIsShow(RedType))
             {
@@ -232,14 +232,14 @@ public class RedPackView : MonoBehaviour
     {
         // The view is hidden first, then any interstitial ad is requested.
         UIControl._instace.CloseUIView("RedPackView");
-        if (RedType == MissionId.SUSPEND.ToString())
+        if (RedType == MissionId.SUSPEND)
         {
             if (ADConfig._instance.chaPingIsShow(RedType))
             {
                 JavaAndUnity._instance.showInterstitialAd();
             }
         }
-        else if (RedType == MissionId.LEVELUP.ToString())
+        else if (RedType == MissionId.LEVELUP)
         {
             if (ADConfig._instance.chaPingIsShow(RedType))
             {

@@ -204,10 +204,10 @@ public class RequestServer : MonoBehaviour
         data["package_name"] = defaultParmas["package_name"];
         data["version_code"] = defaultParmas["version_code"];
         data["channel"] = defaultParmas["channel"];
-        data["timestamp"] = (JsonData)JavaAndUnity._instance.GetDefaultParms("timestamp");
+        data["timestamp"] = JavaAndUnity._instance.GetDefaultParms("timestamp");
         // The sign is computed from the timestamp only, so it must be set after the timestamp
         // field.
-        data["sign"] = (JsonData)JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
+        data["sign"] = JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
         data["userId"] = defaultParmas["userId"];
         string jsonData = Form_Conversion(data.ToJson());
         StartCoroutine(HttpPost(home_page, jsonData));
@@ -224,16 +224,16 @@ public class RequestServer : MonoBehaviour
         data["version_code"] = defaultParmas["version_code"];
         data["channel"] = defaultParmas["channel"];
         data["userId"] = defaultParmas["userId"];
-        data["timestamp"] = (JsonData)JavaAndUnity._instance.GetDefaultParms("timestamp");
-        data["sign"] = (JsonData)JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
+        data["timestamp"] = JavaAndUnity._instance.GetDefaultParms("timestamp");
+        data["sign"] = JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
         // A positive lv overrides the level; zero or negative falls back to the current GM level.
         if (lv > 0)
         {
-            data["level"] = (JsonData)lv;
+            data["level"] = lv;
         }
         else
         {
-            data["level"] = (JsonData)GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>().lv;
+            data["level"] = GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>().lv;
         }
         
         
@@ -255,8 +255,8 @@ public class RequestServer : MonoBehaviour
         data["version_code"] = defaultParmas["version_code"];
         data["channel"] = defaultParmas["channel"];
         data["userId"] = defaultParmas["userId"];
-        data["timestamp"] = (JsonData)JavaAndUnity._instance.GetDefaultParms("timestamp");
-        data["sign"] = (JsonData)JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
+        data["timestamp"] = JavaAndUnity._instance.GetDefaultParms("timestamp");
+        data["sign"] = JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
 
         if (touchUIType == TouchUIType.BottomUISuspend)
         {
@@ -296,12 +296,12 @@ public class RequestServer : MonoBehaviour
         data["version_code"] = defaultParmas["version_code"];
         data["channel"] = defaultParmas["channel"];
         data["userId"] = defaultParmas["userId"];
-        data["timestamp"] = (JsonData)JavaAndUnity._instance.GetDefaultParms("timestamp");
-        data["sign"] = (JsonData)JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
+        data["timestamp"] = JavaAndUnity._instance.GetDefaultParms("timestamp");
+        data["sign"] = JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
 
         if (canUseLevelParms)
         {
-            data["level"] = (JsonData)(lv - 1).ToString();
+            data["level"] = (lv - 1).ToString();
         }
         else
         {
@@ -344,8 +344,8 @@ public class RequestServer : MonoBehaviour
         data["version_code"] = defaultParmas["version_code"];
         data["channel"] = defaultParmas["channel"];
         data["userId"] = defaultParmas["userId"];
-        data["timestamp"] = (JsonData)JavaAndUnity._instance.GetDefaultParms("timestamp");
-        data["sign"] = (JsonData)JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
+        data["timestamp"] = JavaAndUnity._instance.GetDefaultParms("timestamp");
+        data["sign"] = JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
         data["count"] = Count;
         string jsonData = Form_Conversion(data.ToJson());
         StartCoroutine(HttpPost(combine, jsonData));
@@ -364,8 +364,8 @@ public class RequestServer : MonoBehaviour
         data["version_code"] = defaultParmas["version_code"];
         data["channel"] = defaultParmas["channel"];
         data["userId"] = defaultParmas["userId"];
-        data["timestamp"] = (JsonData)JavaAndUnity._instance.GetDefaultParms("timestamp");
-        data["sign"] = (JsonData)JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
+        data["timestamp"] = JavaAndUnity._instance.GetDefaultParms("timestamp");
+        data["sign"] = JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
         data["missionId"] = missionId;
         data["opsType"] = opsType;
         data["type"] = itemType; 
@@ -387,8 +387,8 @@ public class RequestServer : MonoBehaviour
         data["package_name"] = defaultParmas["package_name"];
         data["version_code"] = defaultParmas["version_code"];
         data["channel"] = defaultParmas["channel"];
-        data["timestamp"] = (JsonData)JavaAndUnity._instance.GetDefaultParms("timestamp");
-        data["sign"] = (JsonData)JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
+        data["timestamp"] = JavaAndUnity._instance.GetDefaultParms("timestamp");
+        data["sign"] = JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
         data["userId"] = defaultParmas["userId"];
         string jsonData = Form_Conversion(data.ToJson());
         StartCoroutine(HttpPost(top, jsonData));
@@ -408,11 +408,11 @@ public class RequestServer : MonoBehaviour
         data["package_name"] = defaultParmas["package_name"];
         data["version_code"] = defaultParmas["version_code"];
         data["channel"] = defaultParmas["channel"];
-        data["timestamp"] = (JsonData)JavaAndUnity._instance.GetDefaultParms("timestamp");
-        data["sign"] = (JsonData)JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
+        data["timestamp"] = JavaAndUnity._instance.GetDefaultParms("timestamp");
+        data["sign"] = JavaAndUnity._instance.Md5Ad(data["timestamp"].ToString());
         data["userId"] = defaultParmas["userId"];
         data["type"] = pType;
-        data["missionId"] = missionId.ToString();
+        data["missionId"] = missionId;
         string jsonData = Form_Conversion(data.ToJson());
         StartCoroutine(HttpPost(check, jsonData));
     }

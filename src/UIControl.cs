@@ -34,7 +34,7 @@ public class UIControl : MonoBehaviour
         else
         {
             GameObject mm = Resources.Load("Prefabs/UIPrefabs/" + uiName) as GameObject;
-            mm = (GameObject)Instantiate(mm, uiFather.transform);
+            mm = Instantiate(mm, uiFather.transform);
             // Instantiate adds a (Clone) suffix. Renaming keeps later Find calls matching, so no
             // second copy gets created.
             mm.name = uiName;
