@@ -532,17 +532,14 @@ public class Collider : MonoBehaviour
             // 念术
             try
             {
-                int newTagNum = int.Parse("2");
+                int newTagNum = 2;
                 if (newTagNum > 524288)
                 {
                     newTagNum = 2;
                 }
 
                 // 合并后新物体的位置
-                float x = (transform.position.x);
-                float y = (transform.position.y);
-                float z = (transform.position.z);
-                Vector3 pos = new Vector3(x, y, z);
+                Vector3 pos = transform.position;
 
                 float horizontalVelocity = 6.0f;
                 createNewCube(newTagNum, pos, horizontalVelocity);
@@ -636,14 +633,13 @@ public class Collider : MonoBehaviour
             {
                 if (isNew[i] == newTagNum)
                 {
-                    int rt = isNew[i];
-                    string key = "FRIST_NUM_" + rt;
+                    string key = "FRIST_NUM_" + isNew[i];
                     // Only a key stored as "false" triggers. Setting it to "true" limits the
                     // reward to once per number.
                     if (PlayerPrefs.GetString(key) == "false")
                     {
                         PlayerPrefs.SetString(key, "true");
-                        PlayerPrefs.SetInt("CANGET_NEWNUMBERREWARD", rt);
+                        PlayerPrefs.SetInt("CANGET_NEWNUMBERREWARD", isNew[i]);
                         RequestServer._instance.Post_RedEnvelopeNext(TouchUIType.NewNumberGet, MissionId.NEWNUMBER, -1, PlayerPrefs.GetInt("CANGET_NEWNUMBERREWARD"));
                     }
                 }

@@ -45,12 +45,11 @@ public class DorneZoDemoScript : MonoBehaviour
 
     #region 信息流横幅广告
 
-    private void RequestMixViewAd(string uid)
+    private void RequestMixViewAd(string placementId)
     {
 
 
 
-        var placementId = uid;
         mixViewAd = new MixViewAd(placementId);
         var nativeAdLayout = new NativeAdLayout("dornezo_ads_nativead_large_1.xml");
         mixViewAd.SetNativeAdLayout(nativeAdLayout);

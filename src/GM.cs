@@ -107,9 +107,7 @@ public class GM : MonoBehaviour
             // and reopens the level reward.
             if (score/_rightEXP >= 1)
             {
-                int _nCalculateTemp;
-                _nCalculateTemp = lv + 1;
-                lv = _nCalculateTemp;
+                lv = lv + 1;
 
 
                 _score = 0;

@@ -123,8 +123,7 @@ public class JavaAndUnity : MonoBehaviour
         {
             AndroidJavaClass ajc = new AndroidJavaClass("com.company.product.OverrideUnityActivity");
             AndroidJavaObject instance = ajc.GetStatic<AndroidJavaObject>("instance");
-            string channel = instance.Call<string>("GetDefaultParms", Key);
-            return channel;
+            return instance.Call<string>("GetDefaultParms", Key);
         }
         catch (System.Exception e)
         {
@@ -141,8 +140,7 @@ public class JavaAndUnity : MonoBehaviour
             AndroidJavaObject instance = ajc.GetStatic<AndroidJavaObject>("instance");
 
 
-            float dpr = instance.Call<float>("UnityPxToAndroidDP", px);
-            return dpr;
+            return instance.Call<float>("UnityPxToAndroidDP", px);
         }
         catch (System.Exception e)
         {

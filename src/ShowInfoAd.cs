@@ -33,13 +33,12 @@ public class ShowInfoAd : MonoBehaviour
 
     #region 信息流广告
 
-    private void RequestMixViewAd(string uid)
+    private void RequestMixViewAd(string placementId)
     {
         
         
         
         // Each request builds a new MixViewAd and rebinds its callbacks.
-        var placementId = uid;
         mixViewAd = new MixViewAd(placementId);
         var nativeAdLayout = new NativeAdLayout("dornezo_ads_nativead_large_1.xml");
         mixViewAd.SetNativeAdLayout(nativeAdLayout);

@@ -49,7 +49,7 @@ public class passRewardAndSuspend : MonoBehaviour
         {
             tempLv = onSetPassRewardData.data.level;   //影响悬浮球是否打开，红包随便领
             // The suspend award panel shows only when suspendCount is exactly 1.
-            isSuspendAward = onSetPassRewardData.data.suspendCount == 1 ? true : false;//影响界面
+            isSuspendAward = onSetPassRewardData.data.suspendCount == 1;//影响界面
             GameObject innBox = GameObject.FindGameObjectsWithTag("InnerBox")[0];
             innBox.GetComponent<GM>().showSuspensionAwardPanel(isSuspendAward);//根据悬浮球是否领取界面内容展示（悬浮球状态）
             tempInt = onSetPassRewardData.data.levelCount;//显示数量
