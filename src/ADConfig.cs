@@ -143,7 +143,7 @@ public class ADConfig : MonoBehaviour
     /// </summary>
     /// <param name="redType"></param>
     /// <returns></returns>
-    public bool onGetPerfabsInfo(string redType)
+    public bool videoIsShow(string redType)
     {
         // Only the suspend type is gated here; every other type returns true.
         if (redType == MissionId.SUSPEND)

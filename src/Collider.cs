@@ -143,7 +143,7 @@ public class Collider : MonoBehaviour
     /// <summary>
     /// Destroys this piece after a short delay rather than within the current call.
     /// </summary>
-    IEnumerator destest()
+    IEnumerator destroyLater()
     {
         yield return new WaitForSeconds(0.01f);
         Destroy(gameObject);
@@ -207,20 +207,20 @@ public class Collider : MonoBehaviour
                                 Destroy(collision.gameObject);
                                 // Both pieces are taken out of the box list by instance id, and
                                 // break stops at the first match.
-                                List<GameObject> cubesInBox1 = GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>()._cubesInBox;
-                                for (int i = 0; i < cubesInBox1.Count; i++)
+                                List<GameObject> cubesInBox = GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>()._cubesInBox;
+                                for (int i = 0; i < cubesInBox.Count; i++)
                                 {
-                                    if (id == cubesInBox1[i].GetInstanceID())
+                                    if (id == cubesInBox[i].GetInstanceID())
                                     {
-                                        cubesInBox1.RemoveAt(i);
+                                        cubesInBox.RemoveAt(i);
                                         break;
                                     }
                                 }
-                                for (int i = 0; i < cubesInBox1.Count; i++)
+                                for (int i = 0; i < cubesInBox.Count; i++)
                                 {
-                                    if (collision.gameObject.GetInstanceID() == cubesInBox1[i].GetInstanceID())
+                                    if (collision.gameObject.GetInstanceID() == cubesInBox[i].GetInstanceID())
                                     {
-                                        cubesInBox1.RemoveAt(i);
+                                        cubesInBox.RemoveAt(i);
                                         break;
                                     }
                                 }
@@ -253,20 +253,20 @@ public class Collider : MonoBehaviour
                             if(gameObject){
                                 Destroy(gameObject);
                                 Destroy(collision.gameObject);
-                                List<GameObject> cubesInBox1 = GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>()._cubesInBox;
-                                for (int i = 0; i < cubesInBox1.Count; i++)
+                                List<GameObject> cubesInBox = GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>()._cubesInBox;
+                                for (int i = 0; i < cubesInBox.Count; i++)
                                 {
-                                    if (id == cubesInBox1[i].GetInstanceID())
+                                    if (id == cubesInBox[i].GetInstanceID())
                                     {
-                                        cubesInBox1.RemoveAt(i);
+                                        cubesInBox.RemoveAt(i);
                                         break;
                                     }
                                 }
-                                for (int i = 0; i < cubesInBox1.Count; i++)
+                                for (int i = 0; i < cubesInBox.Count; i++)
                                 {
-                                    if (collision.gameObject.GetInstanceID() == cubesInBox1[i].GetInstanceID())
+                                    if (collision.gameObject.GetInstanceID() == cubesInBox[i].GetInstanceID())
                                     {
-                                        cubesInBox1.RemoveAt(i);
+                                        cubesInBox.RemoveAt(i);
                                         break;
                                     }
                                 }
@@ -364,14 +364,14 @@ public class Collider : MonoBehaviour
                 return;
             }
             List<GameObject> cubesInBox = GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>()._cubesInBox;
-            bool isB = false;
+            bool isFound = false;
             // Removes the bomb itself from the list. The explosion only plays if the bomb was
             // found there.
             for (int i = cubesInBox.Count - 1; i >= 0; i--)
             {
                 if (id == cubesInBox[i].GetInstanceID())
                 {
-                    isB = true;
+                    isFound = true;
                     Destroy(cubesInBox[i]);
                     cubesInBox.Remove(cubesInBox[i]);
                     isBombed = true;
@@ -407,7 +407,7 @@ public class Collider : MonoBehaviour
                     }
                 }
             }
-            if (isB)
+            if (isFound)
             {
                 GameObject explosion = Instantiate(Resources.Load("Prefabs/explosion") as GameObject);
                 explosion.transform.position = transform.position;
@@ -436,20 +436,20 @@ public class Collider : MonoBehaviour
             {
                 Handheld.Vibrate();
             }
-            List<GameObject> cubesInBox1 = GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>()._cubesInBox;
-            for (int i = 0; i < cubesInBox1.Count; i++)
+            List<GameObject> cubesInBox = GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>()._cubesInBox;
+            for (int i = 0; i < cubesInBox.Count; i++)
             {
-                if (id == cubesInBox1[i].GetInstanceID())
+                if (id == cubesInBox[i].GetInstanceID())
                 {
-                    cubesInBox1.RemoveAt(i);
+                    cubesInBox.RemoveAt(i);
                     break;
                 }
             }
-            for (int i = 0; i < cubesInBox1.Count; i++)
+            for (int i = 0; i < cubesInBox.Count; i++)
             {
-                if (otherId == cubesInBox1[i].GetInstanceID())
+                if (otherId == cubesInBox[i].GetInstanceID())
                 {
-                    cubesInBox1.RemoveAt(i);
+                    cubesInBox.RemoveAt(i);
                     break;
                 }
             }
@@ -517,13 +517,13 @@ public class Collider : MonoBehaviour
             // A wildcard that hits a wall becomes a 2 cube at its own position.
             Destroy(gameObject);
 
-            List<GameObject> cubesInBox1 = GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>()._cubesInBox;
-            print("cccmmm"+ cubesInBox1.Count);
-            for (int i = 0; i < cubesInBox1.Count; i++)
+            List<GameObject> cubesInBox = GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>()._cubesInBox;
+            print("cccmmm"+ cubesInBox.Count);
+            for (int i = 0; i < cubesInBox.Count; i++)
             {
-                if (id == cubesInBox1[i].GetInstanceID())
+                if (id == cubesInBox[i].GetInstanceID())
                 {
-                    cubesInBox1.RemoveAt(i);
+                    cubesInBox.RemoveAt(i);
                     break;
                 }
             }
@@ -628,18 +628,18 @@ public class Collider : MonoBehaviour
         GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>()._cubesInBox.Add(newcube);
 
         if (JavaAndUnity._instance.AorB){
-            List<int> isNew = GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>().FirstNewNumberList;
-            for (int i = 0; i < isNew.Count; i++)
+            List<int> firstNumberList = GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>().FirstNewNumberList;
+            for (int i = 0; i < firstNumberList.Count; i++)
             {
-                if (isNew[i] == newTagNum)
+                if (firstNumberList[i] == newTagNum)
                 {
-                    string key = "FRIST_NUM_" + isNew[i];
+                    string key = "FRIST_NUM_" + firstNumberList[i];
                     // Only a key stored as "false" triggers. Setting it to "true" limits the
                     // reward to once per number.
                     if (PlayerPrefs.GetString(key) == "false")
                     {
                         PlayerPrefs.SetString(key, "true");
-                        PlayerPrefs.SetInt("CANGET_NEWNUMBERREWARD", isNew[i]);
+                        PlayerPrefs.SetInt("CANGET_NEWNUMBERREWARD", firstNumberList[i]);
                         RequestServer._instance.Post_RedEnvelopeNext(TouchUIType.NewNumberGet, MissionId.NEWNUMBER, -1, PlayerPrefs.GetInt("CANGET_NEWNUMBERREWARD"));
                     }
                 }

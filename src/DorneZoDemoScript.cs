@@ -35,11 +35,11 @@ public class DorneZoDemoScript : MonoBehaviour
 
         var ww = wPx / hPx;
 
-        var wPx2 = JavaAndUnity._instance.UnityPxToAndroidDP(wPx);
+        var wDp = JavaAndUnity._instance.UnityPxToAndroidDP(wPx);
         // Height keeps a 766.656:431.244 ratio to the width, which is flatter than the feed ad in
         // ShowInfoAd.
-        var hPx2 = JavaAndUnity._instance.UnityPxToAndroidDP((wPx / 766.656f) * 431.244f);
-        return new float[] { wPx2, hPx2 };
+        var hDp = JavaAndUnity._instance.UnityPxToAndroidDP((wPx / 766.656f) * 431.244f);
+        return new float[] { wDp, hDp };
     }
     #endregion
 
@@ -54,14 +54,14 @@ public class DorneZoDemoScript : MonoBehaviour
         var nativeAdLayout = new NativeAdLayout("dornezo_ads_nativead_large_1.xml");
         mixViewAd.SetNativeAdLayout(nativeAdLayout);
      
-        float[] a =  px2dip();
-        mixViewAd.SetAndroidWidth(a[0]);
-        mixViewAd.SetAndroidHeight(a[1]);
-        mixViewAd.SetExpressAdSize(a[0], a[1]);
+        float[] adSize =  px2dip();
+        mixViewAd.SetAndroidWidth(adSize[0]);
+        mixViewAd.SetAndroidHeight(adSize[1]);
+        mixViewAd.SetExpressAdSize(adSize[0], adSize[1]);
 
-        Debug.Log("mmmmmmmmWWWW----" + a[0]);
+        Debug.Log("mmmmmmmmWWWW----" + adSize[0]);
 
-        Debug.Log("mmmmmmmmHHHH----" + a[1]);
+        Debug.Log("mmmmmmmmHHHH----" + adSize[1]);
 
         mixViewAd.SetPositionRelative(AdPosition.Bottom, 0, -10);
 

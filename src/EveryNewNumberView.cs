@@ -12,9 +12,9 @@ public class EveryNewNumberView : MonoBehaviour
     /// Index given by FristNewNumberControl at creation. Every open popup hears the same server and
     /// ad events, so a popup acts only while this equals the parent's CurrentViewControl.
     /// </summary>
-    private int viewPX = -1;//显示时候的下标
+    private int viewIndex = -1;//显示时候的下标
     public GameObject XinXiLiu;
-    FristNewNumberControl parentttt;
+    FristNewNumberControl parentControl;
     public GameObject OneView;
     public Text OneNumTxt;
     public Text OneRewardTxt;
@@ -30,7 +30,7 @@ public class EveryNewNumberView : MonoBehaviour
     /// Every popup gets the ad-error event, but only one that started a double-reward video
     /// (isSend) closes its feed ad and destroys itself.
     /// </summary>
-    private void onCloseView1(string info)
+    private void onCloseViewOnAdError(string info)
     {
         Debug.Log("广告加载失败新数字--" + info);
         Debug.Log("广告加载失败新数字状态--" + isSend);
@@ -47,12 +47,12 @@ public class EveryNewNumberView : MonoBehaviour
 
     void Start()//初始化
     {
-        parentttt = gameObject.transform.parent.GetComponent<FristNewNumberControl>();
+        parentControl = gameObject.transform.parent.GetComponent<FristNewNumberControl>();
         // These events are shared by all popups and by RedPackView, so each handler checks its own
         // mission id and view index.
         RequestServer._instance.RedEnvelopeSubmit_Handler += onSetOpenView;
         JavaAndUnity._instance.MoreNewNumber_Handler += onSHowADForNewUser;
-        JavaAndUnity._instance.AdErrorBack_Handler += onCloseView1;
+        JavaAndUnity._instance.AdErrorBack_Handler += onCloseViewOnAdError;
     }
 
     private void OnDestroy()
@@ -66,7 +66,7 @@ public class EveryNewNumberView : MonoBehaviour
         if (JavaAndUnity._instance != null)
         {
             JavaAndUnity._instance.MoreNewNumber_Handler -= onSHowADForNewUser;
-            JavaAndUnity._instance.AdErrorBack_Handler -= onCloseView1;
+            JavaAndUnity._instance.AdErrorBack_Handler -= onCloseViewOnAdError;
         }
     }
 
@@ -88,23 +88,23 @@ public class EveryNewNumberView : MonoBehaviour
         }
     }
 
-    public void SetUI(string info, int viewPXx)//更新界面内容
+    public void SetUI(string info, int index)//更新界面内容
     {
         // SetUI runs straight after Instantiate, before this object's Start, so the parent has to
         // be resolved here as well.
-        parentttt = gameObject.transform.parent.GetComponent<FristNewNumberControl>();
-        viewPX = viewPXx;
-        RootObject missionPath = LitJson.JsonMapper.ToObject<RootObject>(info);
+        parentControl = gameObject.transform.parent.GetComponent<FristNewNumberControl>();
+        viewIndex = index;
+        RootObject response = LitJson.JsonMapper.ToObject<RootObject>(info);
         // Only new-number mission data fills the popup. Any other id leaves it unfilled and
         // hidden.
-        if (missionPath.data.missionId == MissionId.NEWNUMBER)
+        if (response.data.missionId == MissionId.NEWNUMBER)
         {
             StartCoroutine("ReqInfoAd");
             CongratulationView.SetActive(false);
-            newNumber = missionPath.data.firstNumber;
-            rewardBack = missionPath.data.reward;
-            missionIdTemp = missionPath.data.missionId;
-            missionIdTempDouble = missionPath.data.missionIdDouble;
+            newNumber = response.data.firstNumber;
+            rewardBack = response.data.reward;
+            missionIdTemp = response.data.missionId;
+            missionIdTempDouble = response.data.missionIdDouble;
             OneNumTxt.text = newNumber.ToString();
             OneRewardTxt.text = rewardBack;
             OneView.SetActive(true);
@@ -115,13 +115,13 @@ public class EveryNewNumberView : MonoBehaviour
     {
         // Set before posting so the submit response goes to this popup and not to another open
         // one.
-        parentttt.CurrentViewControl = viewPX;
+        parentControl.CurrentViewControl = viewIndex;
         RequestServer._instance.Post_RedEnvelopeSubmit(TouchUIType.NewNumberGet, rewardBack, missionIdTemp, false, 4, newNumber, false);
     }
 
     public void onDoubleGet()
     {
-        parentttt.CurrentViewControl = viewPX;
+        parentControl.CurrentViewControl = viewIndex;
         isSend = true;
         JavaAndUnity._instance.showRewardedVideo(MissionId.NEWNUMBER);
     }
@@ -130,7 +130,7 @@ public class EveryNewNumberView : MonoBehaviour
     {
         if (info == MissionId.NEWNUMBER)
         {
-            if (parentttt.CurrentViewControl == viewPX)
+            if (parentControl.CurrentViewControl == viewIndex)
             {
                 // Doubled claim: uses the double mission id and a final true flag. The normal
                 // claim uses the plain id and false.
@@ -140,40 +140,40 @@ public class EveryNewNumberView : MonoBehaviour
     }
     public void onSetOpenView(string info)
     {
-        if (parentttt.CurrentViewControl != viewPX)
+        if (parentControl.CurrentViewControl != viewIndex)
         {
             return;
         }
         Debug.Log("新数字看完视频info---" + info);
-        RootObject missionPath = LitJson.JsonMapper.ToObject<RootObject>(info);
-        if (missionPath.code == 0)
+        RootObject response = LitJson.JsonMapper.ToObject<RootObject>(info);
+        if (response.code == 0)
         {
-            if (missionPath.data.missionId == MissionId.NEWNUMBER)
+            if (response.data.missionId == MissionId.NEWNUMBER)
             {
                 OneView.SetActive(false);
                 CongratulationView.SetActive(true);
-                string tempString = "";
+                string awardInfo = "";
                 // addMoneyType 1 shows the raw amount with 元, 2 goes through FormatMoney, and any
                 // other value leaves the text empty.
-                if (missionPath.data.addMoneyType == 1)
+                if (response.data.addMoneyType == 1)
                 {
-                    tempString = missionPath.data.redEnvelopeAdd + "元";
+                    awardInfo = response.data.redEnvelopeAdd + "元";
                 }
-                else if (missionPath.data.addMoneyType == 2)
+                else if (response.data.addMoneyType == 2)
                 {
-                    tempString = FormatMoney.FormatGameMoney(missionPath.data.addMoneyType, float.Parse(missionPath.data.redEnvelopeAdd));
+                    awardInfo = FormatMoney.FormatGameMoney(response.data.addMoneyType, float.Parse(response.data.redEnvelopeAdd));
                 }
-                CongratulationAwardTxt.text = tempString;
-                float rate = float.Parse(missionPath.data.rate);
+                CongratulationAwardTxt.text = awardInfo;
+                float rate = float.Parse(response.data.rate);
                 // Needs at least one object tagged InnerBox carrying GM. rate and
                 // redEnvelopeCurrent must parse as floats or this throws.
                 GameObject innBox = GameObject.FindGameObjectsWithTag("InnerBox")[0];
-                innBox.GetComponent<GM>().setMainUpRewardPro(rate, float.Parse(missionPath.data.redEnvelopeCurrent));
+                innBox.GetComponent<GM>().setMainUpRewardPro(rate, float.Parse(response.data.redEnvelopeCurrent));
             }
         }
         else
         {
-            GTips._instance.ShowInfo(missionPath.msg);
+            GTips._instance.ShowInfo(response.msg);
         }
     }
 

@@ -10,7 +10,7 @@ public class FristNewNumberControl : MonoBehaviour
     /// a click.
     /// </summary>
     public int CurrentViewControl = -1;//用来判断当前控制的view，多个界面进入方法时候只让当前需要操作的界面执行
-    private int everyView;//每次生成界面时候的下标
+    private int viewIndex;//每次生成界面时候的下标
 
     private void Awake()
     {
@@ -40,26 +40,26 @@ public class FristNewNumberControl : MonoBehaviour
     }
     public void onShowRedPackView(string info)
     {
-        RootObject missionPath = LitJson.JsonMapper.ToObject<RootObject>(info);
-        if (missionPath.code == 0)
+        RootObject response = LitJson.JsonMapper.ToObject<RootObject>(info);
+        if (response.code == 0)
         {
-            if (missionPath.data.missionId == MissionId.NEWNUMBER)
+            if (response.data.missionId == MissionId.NEWNUMBER)
             {
                 // A reward of zero or less creates no popup. A non-numeric reward throws.
-                if (float.Parse(missionPath.data.reward) <= 0)
+                if (float.Parse(response.data.reward) <= 0)
                 {
                     Debug.Log("没奖励");
                     return;
                 }
                 // Counter goes up before use: the first popup gets 1, the second 2. The prefab
                 // must carry EveryNewNumberView.
-                everyView = everyView + 1;
-                var mm = Resources.Load("Prefabs/UIPrefabs/NewNumberBg") as GameObject;
+                viewIndex = viewIndex + 1;
+                var prefab = Resources.Load("Prefabs/UIPrefabs/NewNumberBg") as GameObject;
 
                 GameObject showView;
-                showView = Instantiate(mm, gameObject.transform);
-                showView.transform.gameObject.GetComponent<EveryNewNumberView>().SetUI(info, everyView);
-                showView.name = "name" + "——" + everyView;
+                showView = Instantiate(prefab, gameObject.transform);
+                showView.transform.gameObject.GetComponent<EveryNewNumberView>().SetUI(info, viewIndex);
+                showView.name = "name" + "——" + viewIndex;
             }
         }
     }

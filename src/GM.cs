@@ -563,11 +563,11 @@ public class GM : MonoBehaviour
 
         if (JavaAndUnity._instance.AorB == false)
         {
-            int data = getNextLevelScore(lv);
-            scoreText.text = "" + _score + "/" + data;
+            int nextLevelScore = getNextLevelScore(lv);
+            scoreText.text = "" + _score + "/" + nextLevelScore;
             levelText.text = "Lv." + lv;
 
-            float leftPro = ((float)(_score) / (float)data);
+            float leftPro = ((float)(_score) / (float)nextLevelScore);
 
             GameObject.FindGameObjectsWithTag("Canvas")[0].transform.Find("ScoreProg").gameObject.GetComponent<Image>().fillAmount = (leftPro);
         }
@@ -787,15 +787,15 @@ public class GM : MonoBehaviour
                 // createPlayer. Those resume once a restart sets it back to 1.
                 Time.timeScale = 0;
 
-                Component[] temps = GameObject.FindGameObjectsWithTag("MainCamera")[0].GetComponents(typeof(AudioSource));
-                AudioSource bgAudioPause = temps[4] as AudioSource;
+                Component[] components = GameObject.FindGameObjectsWithTag("MainCamera")[0].GetComponents(typeof(AudioSource));
+                AudioSource bgAudioPause = components[4] as AudioSource;
 
                 if (bgAudioPause.isPlaying)
                 {
                     bgAudioPause.Pause();
                 }
                 if (vibrate()) { Handheld.Vibrate(); }
-                AudioSource gameoverAudio = temps[5] as AudioSource;
+                AudioSource gameoverAudio = components[5] as AudioSource;
                 if (musicOther()) { gameoverAudio.Play(); }
                 CanRestartGameNO = true;
                 CanStartUpdateGet = false;
@@ -952,7 +952,7 @@ public class GM : MonoBehaviour
 
     }
 
-    IEnumerator playReadyGo(AudioSource as2)
+    IEnumerator playReadyGo(AudioSource audio)
     {
         float waitTime;
         if (GameObject.Find("LoadingImage"))
@@ -964,7 +964,7 @@ public class GM : MonoBehaviour
             waitTime = 0;
         }
         yield return new WaitForSeconds(waitTime);
-        as2.Play();
+        audio.Play();
     }
     private void createCubeAtIndex(int index, int tag, int layer, string leftOrRight)
     {
@@ -1012,10 +1012,10 @@ public class GM : MonoBehaviour
         {
 
             int tempLimitCount = temp.Count;
-            int rinIndex = UnityEngine.Random.Range(0, tempLimitCount);
+            int randIndex = UnityEngine.Random.Range(0, tempLimitCount);
 
-            int randPos = temp[rinIndex];
-            temp.RemoveAt(rinIndex);
+            int randPos = temp[randIndex];
+            temp.RemoveAt(randIndex);
             resultArry[i] = randPos;
 
         }
@@ -1090,19 +1090,19 @@ public class GM : MonoBehaviour
                     int indexTag = getLevelByTag(notBlockArry[i].tag);
                     canuseArry.Add(indexTag);
                 }
-                int newit = 0;
+                int maxLevel = 0;
                 for (int i = 0; i < _cubesInBox.Count; ++i)
                 {
-                    if (getLevelByTag(_cubesInBox[i].tag) > newit) { newit = getLevelByTag(_cubesInBox[i].tag); }
+                    if (getLevelByTag(_cubesInBox[i].tag) > maxLevel) { maxLevel = getLevelByTag(_cubesInBox[i].tag); }
                 }
                 bool hadDo = false;
                 for (int i = 0; i < 20; ++i)
                 {
                     // Picks the lowest cube level, up to the highest level on the board, that none
                     // of the reachable cubes carries. Special cubes map to -1, so they never raise
-                    // newit. Since i never exceeds newit (at most 18), the index stays inside
+                    // maxLevel. Since i never exceeds maxLevel (at most 18), the index stays inside
                     // _cubeLevel even though the loop runs to 20.
-                    if ((!canuseArry.Contains(i)) && i <= newit)
+                    if ((!canuseArry.Contains(i)) && i <= maxLevel)
                     {
                         GameObject cube = Resources.Load("Prefabs/Cube_" + _cubeLevel[i]) as GameObject;
                         _prepareCube = Instantiate(cube);

@@ -32,15 +32,15 @@ public class GTips : MonoBehaviour
     {
         // Each call makes a fresh copy of the template, so tips can stack. MaingTip must have a
         // Text in its children.
-        GameObject gameObject = Instantiate(MaingTip);
-        gameObject.transform.SetParent(this.gameObject.transform);
-        gameObject.transform.localPosition = new Vector3(0, 0, 0);
-        gameObject.transform.localScale = new Vector3(1, 1, 1);
-        gameObject.gameObject.SetActive(true);
-        gameObject.GetComponentInChildren<Text>().text = info;
+        GameObject tip = Instantiate(MaingTip);
+        tip.transform.SetParent(this.gameObject.transform);
+        tip.transform.localPosition = new Vector3(0, 0, 0);
+        tip.transform.localScale = new Vector3(1, 1, 1);
+        tip.SetActive(true);
+        tip.GetComponentInChildren<Text>().text = info;
         // The coroutine belongs to this component. If this object is disabled or destroyed first,
         // the tip is never cleaned up.
-        StartCoroutine(IDestroy(gameObject));
+        StartCoroutine(IDestroy(tip));
     }
 
     IEnumerator IDestroy(GameObject obj)

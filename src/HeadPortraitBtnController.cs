@@ -122,9 +122,9 @@ public class HeadPortraitBtnController : MonoBehaviour
 		if (www.error == null)//如果没有错误  
 		{
 			print("---load Succeed---");
-			Texture2D texture2Dsss = www.texture;
+			Texture2D texture = www.texture;
 			// The sprite covers the whole downloaded texture, with its pivot at the centre.
-			Sprite mySprite = Sprite.Create(texture2Dsss, new Rect(0, 0, texture2Dsss.width, texture2Dsss.height), new Vector2(0.5f, 0.5f));
+			Sprite mySprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 			image.sprite = mySprite;
 			isLoadHead = true;
 		}

@@ -164,9 +164,9 @@ public class JavaAndUnity : MonoBehaviour
     {
         Debug.Log("返回来的值 " + info);
         JsonData json = JsonMapper.ToObject(info);
-        string m = json["money"].ToString();
-        string p = json["progress"].ToString();
-        GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>().setMainUpRewardPro(float.Parse(p), float.Parse(m));
+        string money = json["money"].ToString();
+        string progress = json["progress"].ToString();
+        GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>().setMainUpRewardPro(float.Parse(progress), float.Parse(money));
 
         if (ADConfig._instance.quanPingIsShow("1"))
         {

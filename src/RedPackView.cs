@@ -36,16 +36,16 @@ public class RedPackView : MonoBehaviour
     private void Start()
     {
         Debug.Log("广告加载失败awake");
-        // There is no OnDestroy unsubscribe, so onCloseView2 removes both handlers itself before
+        // There is no OnDestroy unsubscribe, so onCloseViewOnAdError removes both handlers itself before
         // destroying the object.
         RequestServer._instance.RedEnvelopeSubmit_Handler += onSetOpenView;
-        JavaAndUnity._instance.AdErrorBack_Handler += onCloseView2;
+        JavaAndUnity._instance.AdErrorBack_Handler += onCloseViewOnAdError;
     }
-    public void onCloseView2(string info)
+    public void onCloseViewOnAdError(string info)
     {
         Debug.Log("广告加载失败红包--00");
         RequestServer._instance.RedEnvelopeSubmit_Handler -= onSetOpenView;
-        JavaAndUnity._instance.AdErrorBack_Handler -= onCloseView2;
+        JavaAndUnity._instance.AdErrorBack_Handler -= onCloseViewOnAdError;
         Debug.Log("广告加载失败红包--0" + info);
         XinXiLiu.SetActive(false);
         Debug.Log("广告加载失败红包--1" + info);
@@ -96,7 +96,7 @@ public class RedPackView : MonoBehaviour
         if (RedType == MissionId.SUSPEND)
         {
             TopText.text = "现金红包";
-            if (ADConfig._instance.onGetPerfabsInfo(RedType))
+            if (ADConfig._instance.videoIsShow(RedType))
             {
                 BottomText.transform.gameObject.SetActive(true);
             }
@@ -118,7 +118,7 @@ public class RedPackView : MonoBehaviour
     {
         if (RedType == MissionId.SUSPEND)
         {
-            if (ADConfig._instance.onGetPerfabsInfo(RedType))
+            if (ADConfig._instance.videoIsShow(RedType))
             {
                 JavaAndUnity._instance.showRewardedVideo(RedType); NormalReadPackBG.SetActive(false);
             }
@@ -138,73 +138,73 @@ public class RedPackView : MonoBehaviour
     }
     public void onSetOpenView(string info)
     {
-        RootObject missionPath = LitJson.JsonMapper.ToObject<RootObject>(info);
-        if (missionPath.code == 0)
+        RootObject response = LitJson.JsonMapper.ToObject<RootObject>(info);
+        if (response.code == 0)
         {
             // The list response drives passRewardAndSuspend.onSetPassReward, which updates the
             // corner badge and suspend panel.
             RequestServer._instance.Post_RedEnvelope_List(-1);
-            if (missionPath.data.missionId == MissionId.SUSPEND)
+            if (response.data.missionId == MissionId.SUSPEND)
             {
                 ADConfig._instance.SetSuspendCount(true);
                 NormalReadPackBG.SetActive(false);
                 OpenReadPackBG.SetActive(true);
                 TipText.text = "现金红包";
                 TipTwoText.text = "玩游戏就能不断获取现金红包";
-                string tempString = "";
-                string tempString2 = "";
-                if (missionPath.data.addMoneyType == 1)
+                string addMoneyInfo = "";
+                string balanceInfo = "";
+                if (response.data.addMoneyType == 1)
                 {
                     // Rich-text tags set the amount's size and colour. addMoneyType other than 1
                     // or 2 leaves the amount text empty.
-                    tempString = string.Format("<size=60><color=red><b>{0}元</b></color></size>\n\n已存入红包账号, 可用于提现", missionPath.data.redEnvelopeAdd);
+                    addMoneyInfo = string.Format("<size=60><color=red><b>{0}元</b></color></size>\n\n已存入红包账号, 可用于提现", response.data.redEnvelopeAdd);
                 }
-                else if (missionPath.data.addMoneyType == 2)
+                else if (response.data.addMoneyType == 2)
                 {
-                    tempString = string.Format("<size=60><color=red><b>{0}</b></color></size>\n\n已存入红包账号, 可用于提现", FormatMoney.FormatGameMoney(missionPath.data.addMoneyType, float.Parse(missionPath.data.redEnvelopeAdd)));
+                    addMoneyInfo = string.Format("<size=60><color=red><b>{0}</b></color></size>\n\n已存入红包账号, 可用于提现", FormatMoney.FormatGameMoney(response.data.addMoneyType, float.Parse(response.data.redEnvelopeAdd)));
                 }
-                tempString2 = string.Format("<size=35><color=red>余额:{0}元</color></size>\n\n再赚{1}元即可提现",
-                    missionPath.data.redEnvelopeCurrent, missionPath.data.withdrawDiff);
+                balanceInfo = string.Format("<size=35><color=red>余额:{0}元</color></size>\n\n再赚{1}元即可提现",
+                    response.data.redEnvelopeCurrent, response.data.withdrawDiff);
 
-                AddMoneyText.text = tempString;
-                BalanceText.text = tempString2;
+                AddMoneyText.text = addMoneyInfo;
+                BalanceText.text = balanceInfo;
                 //pgbar_nextone进度
-                float rate = float.Parse(missionPath.data.rate);
+                float rate = float.Parse(response.data.rate);
                 GameObject innBox = GameObject.FindGameObjectsWithTag("InnerBox")[0];
-                innBox.GetComponent<GM>().setMainUpRewardPro(rate, float.Parse(missionPath.data.redEnvelopeCurrent));
+                innBox.GetComponent<GM>().setMainUpRewardPro(rate, float.Parse(response.data.redEnvelopeCurrent));
             }
-            else if (missionPath.data.missionId == MissionId.LEVELUP)
+            else if (response.data.missionId == MissionId.LEVELUP)
             {
                 ADConfig._instance.SetLevelUpCount(true);
                 NormalReadPackBG.SetActive(false);
                 OpenReadPackBG.SetActive(true);
                 TipText.text = "现金红包";
                 TipTwoText.text = "玩游戏就能不断获取现金红包";
-                string tempString = "";
-                string tempString2 = "";
-                if (missionPath.data.addMoneyType == 1)
+                string addMoneyInfo = "";
+                string balanceInfo = "";
+                if (response.data.addMoneyType == 1)
                 {
-                    tempString = string.Format("<size=60><color=red><b>{0}元</b></color></size>\n\n已存入红包账号, 可用于提现", missionPath.data.redEnvelopeAdd);
+                    addMoneyInfo = string.Format("<size=60><color=red><b>{0}元</b></color></size>\n\n已存入红包账号, 可用于提现", response.data.redEnvelopeAdd);
                 }
-                else if (missionPath.data.addMoneyType == 2)
+                else if (response.data.addMoneyType == 2)
                 {
-                    tempString = string.Format("<size=60><color=red><b>{0}</b></color></size>\n\n已存入红包账号, 可用于提现", FormatMoney.FormatGameMoney(missionPath.data.addMoneyType, float.Parse(missionPath.data.redEnvelopeAdd)));
+                    addMoneyInfo = string.Format("<size=60><color=red><b>{0}</b></color></size>\n\n已存入红包账号, 可用于提现", FormatMoney.FormatGameMoney(response.data.addMoneyType, float.Parse(response.data.redEnvelopeAdd)));
                 }
-                tempString2 = string.Format("<size=35><color=red>余额:{0}元</color></size>\n\n再赚{1}元即可提现",
-                    missionPath.data.redEnvelopeCurrent, missionPath.data.withdrawDiff);
+                balanceInfo = string.Format("<size=35><color=red>余额:{0}元</color></size>\n\n再赚{1}元即可提现",
+                    response.data.redEnvelopeCurrent, response.data.withdrawDiff);
 
-                AddMoneyText.text = tempString;
-                BalanceText.text = tempString2;
+                AddMoneyText.text = addMoneyInfo;
+                BalanceText.text = balanceInfo;
                 //pgbar_nextone进度
-                float rate = float.Parse(missionPath.data.rate);
+                float rate = float.Parse(response.data.rate);
                 GameObject innBox = GameObject.FindGameObjectsWithTag("InnerBox")[0];
-                innBox.GetComponent<GM>().setMainUpRewardPro(rate, float.Parse(missionPath.data.redEnvelopeCurrent));
+                innBox.GetComponent<GM>().setMainUpRewardPro(rate, float.Parse(response.data.redEnvelopeCurrent));
             }
         }
         else
         {
             UIControl._instace.CloseUIView("RedPackView");
-            GTips._instance.ShowInfo(missionPath.msg);
+            GTips._instance.ShowInfo(response.msg);
         }
     }
 

@@ -23,8 +23,8 @@ public class ReloadBtnController : MonoBehaviour
 
         // Needs the first MainCamera-tagged object to carry at least eight AudioSources. Index 7
         // is the extra sound.
-        AudioSource audioPen = (AudioSource)GameObject.FindGameObjectsWithTag("MainCamera")[0].GetComponents(typeof(AudioSource))[7];//额外准备的声音
-        audioPen.Play();
+        AudioSource audio = (AudioSource)GameObject.FindGameObjectsWithTag("MainCamera")[0].GetComponents(typeof(AudioSource))[7];//额外准备的声音
+        audio.Play();
 
 
         // Hides the menu before GM reloads the game.

@@ -68,23 +68,23 @@ public class RequestServer : MonoBehaviour
 
         LoadingView.SetActive(false);
 
-        var HMGM = GameObject.FindGameObjectsWithTag("MainCamera");
-        Component[] components = HMGM[0].GetComponents(typeof(AudioSource));
+        var cameras = GameObject.FindGameObjectsWithTag("MainCamera");
+        Component[] components = cameras[0].GetComponents(typeof(AudioSource));
         // Relies on the main camera carrying at least five AudioSources in a fixed order; the
         // fifth is the background music.
-        AudioSource as1 = (AudioSource)components[4];
+        AudioSource bgAudio = (AudioSource)components[4];
         if (GameObject.FindGameObjectsWithTag("InnerBox")[0].GetComponent<GM>().musicBg())
         {
-            if (!as1.isPlaying)
+            if (!bgAudio.isPlaying)
             {
-                as1.Play();
+                bgAudio.Play();
             }
         }
         else
         {
-            if (as1.isPlaying)
+            if (bgAudio.isPlaying)
             {
-                as1.Pause();
+                bgAudio.Pause();
             }
         }
     }

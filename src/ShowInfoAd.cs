@@ -22,11 +22,11 @@ public class ShowInfoAd : MonoBehaviour
 
         var ww = wPx / hPx;
 
-        var wPx2 = JavaAndUnity._instance.UnityPxToAndroidDP(wPx);
+        var wDp = JavaAndUnity._instance.UnityPxToAndroidDP(wPx);
         // Height keeps a 690:590 ratio to the width, e.g. 690 px wide gives 590 px before dp
         // conversion.
-        var hPx2 = JavaAndUnity._instance.UnityPxToAndroidDP((wPx / 690f) * 590f);
-        return  new float[] { wPx2, hPx2 } ;
+        var hDp = JavaAndUnity._instance.UnityPxToAndroidDP((wPx / 690f) * 590f);
+        return  new float[] { wDp, hDp } ;
     }
     #endregion
 
@@ -43,13 +43,13 @@ public class ShowInfoAd : MonoBehaviour
         var nativeAdLayout = new NativeAdLayout("dornezo_ads_nativead_large_1.xml");
         mixViewAd.SetNativeAdLayout(nativeAdLayout);
      
-        float[] a =  px2dip();
-        mixViewAd.SetAndroidWidth(a[0]);
-        mixViewAd.SetAndroidHeight(a[1]);
-        mixViewAd.SetExpressAdSize(a[0], a[1]);
+        float[] adSize =  px2dip();
+        mixViewAd.SetAndroidWidth(adSize[0]);
+        mixViewAd.SetAndroidHeight(adSize[1]);
+        mixViewAd.SetExpressAdSize(adSize[0], adSize[1]);
 
-        Debug.Log("mmmmmmmmWWWW----" + a[0]);
-        Debug.Log("mmmmmmmmHHHH----" + a[1]);
+        Debug.Log("mmmmmmmmWWWW----" + adSize[0]);
+        Debug.Log("mmmmmmmmHHHH----" + adSize[1]);
 
         // Anchored to the bottom with a 10-unit upward offset.
         mixViewAd.SetPositionRelative(AdPosition.Bottom, 0, -10);

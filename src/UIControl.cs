@@ -33,11 +33,11 @@ public class UIControl : MonoBehaviour
         }
         else
         {
-            GameObject mm = Resources.Load("Prefabs/UIPrefabs/" + uiName) as GameObject;
-            mm = Instantiate(mm, uiFather.transform);
+            GameObject view = Resources.Load("Prefabs/UIPrefabs/" + uiName) as GameObject;
+            view = Instantiate(view, uiFather.transform);
             // Instantiate adds a (Clone) suffix. Renaming keeps later Find calls matching, so no
             // second copy gets created.
-            mm.name = uiName;
+            view.name = uiName;
         }
     }
     public void CloseUIView(string uiName)

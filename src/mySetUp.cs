@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 public class mySetUp : MonoBehaviour
 {
-    AudioSource as1;
+    AudioSource bgAudio;
     public Button voiceBtn;
     public Button shankBtn;
     public Sprite voiceOpenImg;
@@ -17,11 +17,11 @@ public class mySetUp : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        GameObject object1 = GameObject.FindGameObjectsWithTag("MainCamera")[0];
-        Component[] component1 = object1.GetComponents(typeof(AudioSource));
+        GameObject mainCamera = GameObject.FindGameObjectsWithTag("MainCamera")[0];
+        Component[] components = mainCamera.GetComponents(typeof(AudioSource));
         // Uses the fifth AudioSource on the first MainCamera-tagged object. Fewer than five
         // components throws.
-        as1 = (AudioSource)component1[4];
+        bgAudio = (AudioSource)components[4];
         GameObject innBox = GameObject.FindGameObjectsWithTag("InnerBox")[0];
         // Brings the buttons, texts and music playback in line with the current GM settings when
         // the panel opens.
@@ -37,18 +37,18 @@ public class mySetUp : MonoBehaviour
         }
         if (innBox.GetComponent<GM>().musicBg())
         {
-            if (!as1.isPlaying)
+            if (!bgAudio.isPlaying)
             {
-                as1.Play();
+                bgAudio.Play();
             }
             voiceText.text = "声音:开";
             voiceBtn.GetComponent<Image>().sprite = voiceOpenImg;
         }
         else
         {
-            if (as1.isPlaying)
+            if (bgAudio.isPlaying)
             {
-                as1.Pause();
+                bgAudio.Pause();
             }
             voiceText.text = "声音:关";
             voiceBtn.GetComponent<Image>().sprite = voiceCloseImg;
@@ -85,9 +85,9 @@ public class mySetUp : MonoBehaviour
         // 1.
         if (innBox.GetComponent<GM>().musicBg())//开着的
         {
-            if (as1.isPlaying)
+            if (bgAudio.isPlaying)
             {
-                as1.Pause();
+                bgAudio.Pause();
             }
             PlayerPrefs.SetInt("music", 0);
             voiceText.text = "声音:关";
@@ -95,9 +95,9 @@ public class mySetUp : MonoBehaviour
         }
         else//关着的
         {
-            if (!as1.isPlaying)
+            if (!bgAudio.isPlaying)
             {
-                as1.Play();
+                bgAudio.Play();
             }
             PlayerPrefs.SetInt("music", 1);
             voiceText.text = "声音:开";

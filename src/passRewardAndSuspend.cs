@@ -43,7 +43,7 @@ public class passRewardAndSuspend : MonoBehaviour
     public void onSetPassReward(string info)
     {
         onSetPassRewardData = LitJson.JsonMapper.ToObject<RootObject>(info);
-        int tempInt = 0;//是否显示角标
+        int levelCount = 0;//是否显示角标
         bool isSuspendAward = false;//是否显示悬浮球领取
         if (onSetPassRewardData.code == 0)
         {
@@ -52,13 +52,13 @@ public class passRewardAndSuspend : MonoBehaviour
             isSuspendAward = onSetPassRewardData.data.suspendCount == 1;//影响界面
             GameObject innBox = GameObject.FindGameObjectsWithTag("InnerBox")[0];
             innBox.GetComponent<GM>().showSuspensionAwardPanel(isSuspendAward);//根据悬浮球是否领取界面内容展示（悬浮球状态）
-            tempInt = onSetPassRewardData.data.levelCount;//显示数量
+            levelCount = onSetPassRewardData.data.levelCount;//显示数量
             // The badge shows only for a positive count, for example 3 shows "3". A failed
             // response hides the badge.
-            if (tempInt > 0)//不为0的时候
+            if (levelCount > 0)//不为0的时候
             {
                 cornerMark.SetActive(true);
-                passRewardNum.text = tempInt.ToString();
+                passRewardNum.text = levelCount.ToString();
             }
             else
             {

@@ -105,8 +105,8 @@ namespace Tests
                 }
                 ADConfig._instance.SetSuspendCount(false);
                 Assert.False(ADConfig._instance.chaPingIsShow(MissionId.SUSPEND));
-                Assert.False(ADConfig._instance.onGetPerfabsInfo(MissionId.SUSPEND));
-                Assert.True(ADConfig._instance.onGetPerfabsInfo(MissionId.LEVELUP));
+                Assert.False(ADConfig._instance.videoIsShow(MissionId.SUSPEND));
+                Assert.True(ADConfig._instance.videoIsShow(MissionId.LEVELUP));
 
                 Player.Program.Start("--prefs", prefs);
                 Player.Program.Execute("wait 0.1");
@@ -119,7 +119,7 @@ namespace Tests
                 // Both kinds share one interstitial gap.
                 Assert.False(ADConfig._instance.chaPingIsShow(MissionId.LEVELUP));
                 PlayerPrefs.SetInt("SuspendADNum", 1);
-                Assert.True(ADConfig._instance.onGetPerfabsInfo(MissionId.SUSPEND));
+                Assert.True(ADConfig._instance.videoIsShow(MissionId.SUSPEND));
             }
             finally
             {
