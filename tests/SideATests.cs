@@ -34,8 +34,6 @@ namespace Tests
 
         static AudioSource Sound(int index) { return (AudioSource)GameObject.Find("Main Camera").GetComponents(typeof(AudioSource))[index]; }
 
-        // ---- the jobs, through the start ----
-
         [Fact]
         public void DragAimsClampedAndReleaseLaunchesWithTheNextCubeOneAndAHalfSecondsLater()
         {
@@ -170,8 +168,6 @@ namespace Tests
             Assert.Contains("\"vibrate\":1,\"music\":1", File.ReadAllText(prefs));
             File.Delete(prefs);
         }
-
-        // ---- the rules these jobs rest on ----
 
         [Fact]
         public void LevelTableGivesTheLevelAndTheNextLevelScore()

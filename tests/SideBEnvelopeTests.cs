@@ -51,8 +51,6 @@ namespace Tests
             }
         }
 
-        // ---- the jobs, through the start ----
-
         [Fact]
         public void MergePostsCombineAndTheCashPanelFliesWhileTheAnswerSetsBalanceAndScore()
         {
@@ -196,8 +194,6 @@ namespace Tests
                 Assert.DoesNotContain("name——1", output);
             }
         }
-
-        // ---- the rules and error paths the flows rest on ----
 
         [Fact]
         public void EnvelopeRequestsCarryTheLevelTheirTouchTypeChooses()

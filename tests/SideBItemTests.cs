@@ -45,8 +45,6 @@ namespace Tests
             return n;
         }
 
-        // ---- the jobs, through the start ----
-
         [Fact]
         public void StartShowsTheDevicesStateFromTheHomePageAndTheEnvelopeList()
         {
