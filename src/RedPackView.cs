@@ -36,8 +36,8 @@ public class RedPackView : MonoBehaviour
     private void Start()
     {
         Debug.Log("广告加载失败awake");
-        // There is no OnDestroy unsubscribe, so onCloseViewOnAdError removes both handlers itself before
-        // destroying the object.
+        // There is no OnDestroy unsubscribe, so onCloseViewOnAdError removes both handlers itself
+        // before destroying the object.
         RequestServer._instance.RedEnvelopeSubmit_Handler += onSetOpenView;
         JavaAndUnity._instance.AdErrorBack_Handler += onCloseViewOnAdError;
     }
